@@ -1,0 +1,58 @@
+using Lanravia.BLL;
+using Lanravia.Enum;
+using System;
+using System.Collections.Generic;
+
+namespace Lanravia
+{
+    /// <summary>
+    /// 过期未收货订单失败处理任务
+    /// </summary>
+    public class ClearUserOrderReceivedTask : IMySubmitJob
+    {
+        /// <summary>
+        /// 执行任务
+        /// </summary>
+        /// <returns></returns>
+        public KeyValuePair<bool, string> Execute(string json = null)
+        {
+            KeyValuePair<bool, string> result = new KeyValuePair<bool, string>(false, "初始化操作");
+            DateTime now = TimeHelper.Now;
+            var models = UserOrderManager.GetAllList(0, li => li.Status == UserOrderStatus.待收货 && li.ReceivingTime <= now, li => li.ID, false);
+            if (models != null && models.Count > 0)
+            {
+                long successcount = 0;
+                long failcount = 0;
+                foreach (var model in models)
+                {
+                    //系统自动收货
+                    if (UserOrderManager.Received(model.ID).success)
+                    {
+                        successcount++;
+                    }
+                    else
+                    {
+                        failcount++;
+                    }
+                }
+                if (successcount > 0)
+                {
+                    
+                    if (failcount > 0)
+                    {
+                        result = new KeyValuePair<bool, string>(true, "成功处理了" + successcount + "条超时未确认收货订单," + failcount + "条处理失败");
+                    }
+                    else
+                        result = new KeyValuePair<bool, string>(true, "成功处理了" + successcount + "条超时未确认收货订单");
+                }
+                else
+                    result = new KeyValuePair<bool, string>(false, failcount + "条超时未确认收货订单处理失败");
+            }
+            else
+            {
+                result = new KeyValuePair<bool, string>(true, "无可执行内容");
+            }
+            return result;
+        }
+    }
+}
