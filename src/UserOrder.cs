@@ -1,4 +1,3 @@
-using Lanravia.PermissionsCategory;
 using System;
 
 namespace Lanravia.PermissionsLogType

@@ -11,7 +11,6 @@ using Lanravia.BLL;
 using Lanravia.DTO;
 using Lanravia.Enum;
 using Lanravia.Models;
-using Microsoft.AspNet.SignalR.Infrastructure;
 
 namespace Lanravia.Controllers
 {

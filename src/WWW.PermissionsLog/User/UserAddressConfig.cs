@@ -1,4 +1,3 @@
-using Lanravia.PermissionsCategory;
 
 namespace Lanravia.PermissionsLogType
 {

@@ -1,0 +1,37 @@
+using System.Web.Http;
+using System.Web.Mvc;
+using System.Web.Routing;
+
+namespace Lanravia
+{
+    /// <summary>
+    /// 应用程序入口：注册路由
+    /// </summary>
+    public class MvcApplication : System.Web.HttpApplication
+    {
+        protected void Application_Start()
+        {
+            GlobalConfiguration.Configure(RegisterApiRoutes);
+            RegisterRoutes(RouteTable.Routes);
+        }
+
+        /// <summary>
+        /// 后台接口：/api/{webId}/{controller}/{action}/{webInfoChannelTypeId}
+        /// </summary>
+        public static void RegisterApiRoutes(HttpConfiguration config)
+        {
+            config.Routes.MapHttpRoute("ManagerApi", "api/{webId}/{controller}/{action}/{webInfoChannelTypeId}",
+                new { webInfoChannelTypeId = RouteParameter.Optional }, new { webId = @"\d+" });
+        }
+
+        /// <summary>
+        /// 后台页面：/{webId}/{controller}/{action}/{webInfoChannelTypeId}
+        /// </summary>
+        public static void RegisterRoutes(RouteCollection routes)
+        {
+            routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
+            routes.MapRoute("Manager", "{webId}/{controller}/{action}/{webInfoChannelTypeId}",
+                new { webInfoChannelTypeId = UrlParameter.Optional }, new { webId = @"\d+" });
+        }
+    }
+}
