@@ -67,6 +67,7 @@ NGINX
 nohup fastcgi-mono-server4 /applications=/:"$src" /socket=tcp:127.0.0.1:"$FCGI_PORT" \
   >"$RUN_DIR/fastcgi.log" 2>&1 </dev/null &
 echo $! > "$RUN_DIR/fastcgi.pid"
+for _ in $(seq 1 300); do (echo >/dev/tcp/127.0.0.1/"$FCGI_PORT") 2>/dev/null && break; sleep 0.1; done
 nginx -c "$RUN_DIR/nginx.conf" -p "$RUN_DIR" 2>>"$RUN_DIR/nginx-error.log"
 for _ in $(seq 1 50); do [ -s "$RUN_DIR/nginx.pid" ] && break; sleep 0.1; done
 

@@ -5,7 +5,7 @@ using System.Web.Routing;
 namespace Lanravia
 {
     /// <summary>
-    /// 应用程序入口：注册路由
+    /// 应用程序入口：注册路由，建表
     /// </summary>
     public class MvcApplication : System.Web.HttpApplication
     {
@@ -13,6 +13,8 @@ namespace Lanravia
         {
             GlobalConfiguration.Configure(RegisterApiRoutes);
             RegisterRoutes(RouteTable.Routes);
+            //创建缺少的表
+            MySystemData.DataModel.CreateTables();
         }
 
         /// <summary>

@@ -7,9 +7,7 @@ using Lanravia.Data;
 
 using Lanravia.Enum;
 using Lanravia.Models;
-using Lanravia.MyCache;
 using Lanravia.MySystemData;
-using Lanravia.Tool;
 
 namespace Lanravia.DAL
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lanravia.MySystemData;
 using Lanravia.Data;
-using Lanravia.Members;
 using Lanravia.Models;
 using System.Data.Entity;
 using Lanravia.Enum;

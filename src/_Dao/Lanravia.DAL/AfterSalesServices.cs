@@ -4,10 +4,8 @@ using System.Linq;
 using Lanravia.Models;
 using Lanravia.MySystemData;
 using System.Data.Entity;
-using Lanravia.ControlAttribute;
 using System.Web;
 using Lanravia.Enum;
-using Lanravia.MySystemData.IDAL;
 using System.Linq.Expressions;
 
 namespace Lanravia.DAL

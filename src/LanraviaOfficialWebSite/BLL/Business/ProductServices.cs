@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using Lanravia.MySystemData;
 using Lanravia.Data;
 using System.Data.Entity;
-using Lanravia.Web;
 using Lanravia.Enum;
 namespace Lanravia.DAL
 {

@@ -1,7 +1,5 @@
 using Lanravia.Enum;
-using Lanravia.Member;
 using Lanravia.MySystemData;
-using Lanravia.Web.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
