@@ -18,5 +18,9 @@ namespace Lanravia.Models
         /// 头像
         /// </summary>
         public string ProfilePhoto { get; set; } = string.Empty;
+        /// <summary>
+        /// 拥有的权限键（逗号分隔）
+        /// </summary>
+        public string PermissionsList { get; set; } = string.Empty;
     }
 }

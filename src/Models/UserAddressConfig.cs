@@ -94,11 +94,6 @@ namespace Lanravia.Models
         public string ValidError { get; set; } = string.Empty;
 
         /// <summary>
-        /// 栏目类型ID（与商品字段设置一致；地址设置不分栏目类型，为 0）
-        /// </summary>
-        public long WebInfoChannelTypeId { get; set; }
-
-        /// <summary>
         /// 添加时间
         /// </summary>
         public DateTime AddTime { get; set; } = DateTime.Now;

@@ -5,7 +5,7 @@ using Lanravia.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static UIContextBase;
+using static Lanravia.UIContextBase;
 
 namespace Lanravia
 {

@@ -15,6 +15,7 @@ namespace Lanravia.Shop.Tests
             var file = Path.Combine(Path.GetTempPath(), "lanravia-test-" + Guid.NewGuid().ToString("N") + ".db");
             DataModel.ConnectionString = "Data Source=" + file;
             DataModel.CreateTables();
+            CacheHelper.RemoveStart("");
             return file;
         }
 

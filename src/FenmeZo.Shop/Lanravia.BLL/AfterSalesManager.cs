@@ -4,7 +4,6 @@ using System.Linq;
 using Lanravia.Models;
 using Lanravia.DAL;
 using Lanravia.Enum;
-using Lanravia.Attributes;
 using static Lanravia.UIContextBase;
 using Lanravia;
 using System.Linq.Expressions;
@@ -21,8 +20,8 @@ namespace Lanravia.BLL
         public static FlexiGrid GetGrid(long webId)
         {
             #region 取得相关列表
-            Dictionary<string, int> dic = CountryManager.GetDictionaryToEn();
-            Dictionary<string, int> dic1 = ProvinceManager.GetDictionaryTo();
+            var dic = CountryManager.GetDictionaryToEn();
+            var dic1 = ProvinceManager.GetDictionaryTo();
 
             #endregion
 

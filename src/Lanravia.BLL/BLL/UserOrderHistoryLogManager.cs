@@ -1,6 +1,6 @@
 using Lanravia.Enum;
 using Lanravia.Models;
-using Lanravia.UIContext;
+using static Lanravia.UIContextBase;
 using System;
 using System.Collections.Generic;
 
@@ -14,11 +14,11 @@ namespace Lanravia.BLL
         #region Grid
         public static FlexiGrid GetGrid(long webId)
         {
-            FlexiGrid grid = FlexiGrid.SimpleGrid("Shop_ApiManager", Command + "List");
+            FlexiGrid grid = SimpleGrid("Shop_ApiManager", Command + "List");
             grid.SetUsePager(true);
             grid.AddGridColumn(new GridColumn("ID", "ID", GridServiceFun.Creat<UserOrderHistoryLog>(m => m.ID), align: "left", width: 50));
             grid.AddGridColumn(new GridColumn("操作类型", "UserOrderLogType", GridServiceFun.Creat<UserOrderHistoryLog>(m => m.UserOrderLogType.ToString()), align: "left", width: 60));
-            grid.AddGridColumn(new GridColumn("用户ID", "ExecuteUserID", GridServiceFun.Creat<UserOrderHistoryLog>(m => m.UserOrderLogType == Lanravia.BLL.UserOrderHistoryLogTypeEnum.会员访问 ? "" : m.ExecuteUserID.ToString() ?? ""), align: "center", width: 100));
+            grid.AddGridColumn(new GridColumn("用户ID", "ExecuteUserID", GridServiceFun.Creat<UserOrderHistoryLog>(m => m.UserOrderLogType == UserOrderLogType.用户 ? "" : m.ExecuteUserID.ToString() ?? ""), align: "center", width: 100));
             grid.AddGridColumn(new GridColumn("操作人", "UserName", GridServiceFun.Creat<UserOrderHistoryLog>(m => m.UserName), align: "center", width: 100));
             grid.AddGridColumn(new GridColumn("操作方法", "UserAction", GridServiceFun.Creat<UserOrderHistoryLog>(m => m.UserAction.ToString()), align: "left", width: 60));
             grid.AddGridColumn(new GridColumn("订单号", "UserOrderID", GridServiceFun.Creat<UserOrderHistoryLog>(m => m.UserOrderID), align: "left", width: 200));

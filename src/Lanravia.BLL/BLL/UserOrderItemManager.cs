@@ -1,6 +1,5 @@
 using Lanravia.Enum;
 using Lanravia.Models;
-using Lanravia.UIContext;
 using System;
 using System.Collections.Generic;
 using System.Linq;

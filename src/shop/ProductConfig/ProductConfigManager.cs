@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Lanravia.DAL;
-using Utils.Log;
-using Lanravia.Extensions;
+using Lanravia.BLL;
 using Lanravia.Enum;
-using Utils.Helper;
 
 namespace Lanravia
 {
@@ -42,17 +40,17 @@ namespace Lanravia
                 .AddGridColumn(new GridColumn("控件", "DoNetControl", GridServiceFun.Creat<ProductConfig>(m => dlist.GetStringValue(m.DoNetControl.ToString(), "")), false, "left", 100))
                 ;
 
-            AuthorizeIdentity<Lanravia.Models.PermissionsAdmin> authorizeIdentity = Lanravia.Extensions.AuthorizeIHelper.GetPrincipal<Lanravia.Models.PermissionsAdmin>();
+            AuthorizeIdentity<Lanravia.Models.PermissionsAdmin> authorizeIdentity = AuthorizeIHelper.GetPrincipal<Lanravia.Models.PermissionsAdmin>();
             if (authorizeIdentity != null && authorizeIdentity.UserModel != null)
             {
                 //编辑
-                if (Lanravia.Extensions.AdminHelper.CheckMenus(authorizeIdentity.UserModel, Command + "Edit").success)
+                if (AdminHelper.CheckMenus(authorizeIdentity.UserModel, Command + "Edit").success)
                 {
                     FlexiGrid.AddGridColumnButton(new GridColumnButton("Shop_Manager", GridColumnButtonType.url, "修改", "Edit_ID", GridServiceFun.Creat<ProductConfig>(m => m.ID), "edit", Command + "Edit?id={id}", "", false, "center", 60));
                 }
 
                 //添加
-                if (Lanravia.Extensions.AdminHelper.CheckMenus(authorizeIdentity.UserModel, Command + "Add").success)
+                if (AdminHelper.CheckMenus(authorizeIdentity.UserModel, Command + "Add").success)
                 {
                     FlexiGrid.AddGridButton(new GridButton("Shop_Manager", GridButtonType.pop, "Add", "添加", Command + "Add", "add", " "));
 
@@ -63,7 +61,7 @@ namespace Lanravia
                 }
 
                 //删除
-                if (Lanravia.Extensions.AdminHelper.CheckMenus(authorizeIdentity.UserModel, Command + "Delete").success)
+                if (AdminHelper.CheckMenus(authorizeIdentity.UserModel, Command + "Delete").success)
                 {
                     FlexiGrid.AddGridButton(new GridButton("Shop_ApiManager", GridButtonType.ajax, "Delete", "删除", Command + "Delete", "delete", " "));
                 }
@@ -170,7 +168,7 @@ namespace Lanravia
         /// </summary>
         public static void RemoveCache()
         {
-            Utils.Helper.CacheHelper.RemoveStart(Command + "_");
+            CacheHelper.RemoveStart(Command + "_");
         }
 
         /// <summary>
@@ -322,13 +320,13 @@ namespace Lanravia
         public static ProductConfig GetModelbyCacheId(long id)
         {
             var key = Command + "_" + id;
-            var m = (ProductConfig)Utils.Helper.CacheHelper.Get(key);
+            var m = (ProductConfig)CacheHelper.Get(key);
             if (m == null)
             {
                 m = GetModelbyId(id);
                 if (m != null)
                 {
-                    Utils.Helper.CacheHelper.Set(key, m);
+                    CacheHelper.Set(key, m);
                 }
             }
             return m;
@@ -492,7 +490,7 @@ namespace Lanravia
         public static IList<ProductConfig> GetCacheList(long webInfoChannelTypeId)
         {
             string key = Command + "_GetCacheList_" + webInfoChannelTypeId;
-            IList<ProductConfig> list = (IList<ProductConfig>)Utils.Helper.CacheHelper.Get(key);
+            IList<ProductConfig> list = (IList<ProductConfig>)CacheHelper.Get(key);
             if (list == null)
             {
                 Expression<Func<ProductConfig, bool>> WebInfoChannelLinqWhere = MyExtensions.True<ProductConfig>();
@@ -502,7 +500,7 @@ namespace Lanravia
                 list = GetAllList(0, WebInfoChannelLinqWhere, m => m.Pid, false);
                 if (list != null && list.Count > 0)
                 {
-                    Utils.Helper.CacheHelper.Set(key, list);
+                    CacheHelper.Set(key, list);
                 }
             }
             return list;
@@ -523,7 +521,7 @@ namespace Lanravia
             long realWebId = WebInfoManager.GetRealChannelTypeWebId(webId);
 
             string key = Command + "_GetCacheGetFormValidator_" + webId + "_" + noId + "_" + groupName + "_" + webInfoChannelTypeId;
-            UIContextBase.FormValidator FormValidator = (UIContextBase.FormValidator)Utils.Helper.CacheHelper.Get(key);
+            UIContextBase.FormValidator FormValidator = (UIContextBase.FormValidator)CacheHelper.Get(key);
             if (FormValidator == null)
             {
                 FormValidator = UIContextBase.SimpleFormValidator("基本信息", Command + "_GetFormValidator_"+webId+"_"+webInfoChannelTypeId).SetGroup(groupName);
@@ -548,7 +546,7 @@ namespace Lanravia
                             }
                         });
                     }
-                    Utils.Helper.CacheHelper.Set(key, FormValidator);
+                    CacheHelper.Set(key, FormValidator);
                 }
             }
             return FormValidator;
@@ -573,7 +571,7 @@ namespace Lanravia
                     {
                         parentId = parentIdModel.ID;
                     }
-                    long pid = Utils.Helper.TimeHelper.Now.Year + Utils.Helper.TimeHelper.Now.Month * 1000000 + Utils.Helper.TimeHelper.Now.Day * 10000 + Utils.Helper.TimeHelper.Now.Hour * 100 + Utils.Helper.TimeHelper.Now.Minute;
+                    long pid = TimeHelper.Now.Year + TimeHelper.Now.Month * 1000000 + TimeHelper.Now.Day * 10000 + TimeHelper.Now.Hour * 100 + TimeHelper.Now.Minute;
 
                     list.AddRange(new List<Lanravia.Models.PermissionsMenu>() {
                         new Lanravia.Models.PermissionsMenu() { ParentId = parentId, LeftId = 190, RightId = 191, Title = title+"管理", IconCode = "", Url = "shop_manager/productlist/" + webCtID, CheckKey = "productlist_" + webCtID, IsOpenNew = false, Leveled = 2, PId = pid , Count = 0, Status = true, IsDisplay = true, IsVerify = true, AddTime = dtNow, AddIp = ip, LastTime = dtNow, LastIp = ip, WebInfoId = li.ID, PermissionsList = "" },
@@ -592,7 +590,7 @@ namespace Lanravia
             string ip = IPUrlHelper.GetIP();
 
             return new List<ProductConfig> {
-                new ProductConfig() { WebInfoChannelTypeId = webCtID, Name = "channelId", Title ="所属分类", DoNetControl=DoNetControl.cascade, Pid=100, Param="Lanravia.BLL.ArticleManager.GetChannelChosenDisable({webId},{WebInfoChannelTypeId})", OnShow="请选择所属分类", IsDisabled=false, IsRequired=true, FormValidType=FormValidType.None, MinLength="1", MaxLength="9223372036854775807", LengthError="请选择所属分类", ValidList = RegexEnum.None, ValidError="", AddTime=dtNow, AddIp=ip},
+                new ProductConfig() { WebInfoChannelTypeId = webCtID, Name = "channelId", Title ="所属分类", DoNetControl=DoNetControl.cascade, Pid=100, Param="Lanravia.BLL.ProductManager.GetChannelChosenDisable({webId},{WebInfoChannelTypeId})", OnShow="请选择所属分类", IsDisabled=false, IsRequired=true, FormValidType=FormValidType.None, MinLength="1", MaxLength="9223372036854775807", LengthError="请选择所属分类", ValidList = RegexEnum.None, ValidError="", AddTime=dtNow, AddIp=ip},
                 new ProductConfig() { WebInfoChannelTypeId = webCtID, Name = "title", Title ="标题", DoNetControl=DoNetControl.text, Pid=200, Param="", OnShow="请输入标题", IsDisabled=false, IsRequired=true, FormValidType=FormValidType.None, MinLength="1", MaxLength="50", LengthError="标题请输入50字符以内", ValidList = RegexEnum.None, ValidError="", AddTime=dtNow, AddIp=ip},
                 new ProductConfig() { WebInfoChannelTypeId = webCtID, Name = "seoTitle", Title ="SEO标题", DoNetControl=DoNetControl.text, Pid=400, Param="", OnShow="请输入SEO标题,不填写则使用栏目标题+网站标题", IsDisabled=false, IsRequired=false, FormValidType=FormValidType.None, MinLength="0", MaxLength="500", LengthError="SEO标题请输入500个以内的字符", ValidList = RegexEnum.None, ValidError="", AddTime=dtNow, AddIp=ip},
                 new ProductConfig() { WebInfoChannelTypeId = webCtID, Name = "seoKeywords", Title ="SEO关键词", DoNetControl=DoNetControl.textarea, Pid=500, Param="", OnShow="请输入SEO关键词", IsDisabled=false, IsRequired=false, FormValidType=FormValidType.None, MinLength="0", MaxLength="2000", LengthError="SEO关键词请输入2000个以内的字符", ValidList = RegexEnum.None, ValidError="", AddTime=dtNow, AddIp=ip},

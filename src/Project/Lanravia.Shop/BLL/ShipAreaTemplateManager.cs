@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 using Lanravia.DAL;
 using Lanravia.Enum;
 using Lanravia.Models;
-using Lanravia.UIContextBase;
+using static Lanravia.UIContextBase;
 
 namespace Lanravia.BLL
 {
@@ -26,7 +26,7 @@ namespace Lanravia.BLL
         public static FlexiGrid GetGrid(long webId)
         {
             var contryList = CountryManager.GetDictionaryToEn();
-            FlexiGrid dialog = UIContextBase.UIContextBase.SimpleGrid("Shop_ApiManager", Command + "List")
+            FlexiGrid dialog = UIContextBase.SimpleGrid("Shop_ApiManager", Command + "List")
                 .SetUsePager(true)
                 .AddGridColumn(new GridColumn("ID", "ID", GridServiceFun.Creat<ShipAreaTemplate>(m => m.ID), false, "left", 50))
                 .AddGridColumn(new GridColumn("备注说明", "Title", GridServiceFun.Creat<ShipAreaTemplate>(m => m.Title)))
@@ -92,7 +92,7 @@ namespace Lanravia.BLL
         /// <returns></returns>
         public static FormValidator GetFormValidator(string groupName)
         {
-            return UIContextBase.UIContextBase.SimpleFormValidator("基本设置", Command + "Manager_GetBaseUpdate")
+            return UIContextBase.SimpleFormValidator("基本设置", Command + "Manager_GetBaseUpdate")
                 .SetGroup(groupName)
                 .AddFormValidatorItem(op => op.Creat("备注说明", "Title", DoNetControl.Text).SetDefaultValue("").SetOnShow("请输入备注说明，仅做显示使用", "请输入备注说明，仅做显示使用", "请输入备注说明").SetInputValidator(new InputValidator(FormValidType.Length, "1", "50", "备注说明请输入50字符以内")))
                 .AddFormValidatorItem(op => op.Creat("配送区域", "Area", DoNetControl.CheckTable).SetDefaultValue("").SetParam(GetAreaList()).SetOnShow("请选择配送区域", "请选择配送区域", "请选择配送区域").SetInputValidator(new InputValidator(FormValidType.Length, "1", long.MaxValue.ToString(), "配送区域请输入" + long.MaxValue.ToString() + "字符以内")))

@@ -3,7 +3,7 @@ using Lanravia.DAL;
 using Lanravia.Enum;
 using Lanravia.Models;
 using Lanravia.MySystemData;
-using Lanravia.UIContextBase;
+using static Lanravia.UIContextBase;
 
 
 
