@@ -154,11 +154,12 @@ namespace Lanravia
             var p = model?.GetType().GetProperty(name);
             var v = p?.GetValue(model);
             // 数值类型取默认值视为未填写（如未选择的 ID）
-            string text = v == null || (v.GetType().IsValueType && !(v is bool) && v.Equals(Activator.CreateInstance(v.GetType()))) ? "" : ValueText(model);
-            if (v is bool) text = ValueText(model);
+            bool isNumberOrTime = v != null && (v.GetType().IsPrimitive || v is decimal || v is DateTime) && !(v is bool);
+            string text = v == null || (isNumberOrTime && v.Equals(Activator.CreateInstance(v.GetType()))) ? "" : ValueText(model);
             if (!string.IsNullOrEmpty(requiredMessage) && p?.PropertyType == typeof(string) && string.IsNullOrWhiteSpace(text))
                 return requiredMessage;
-            if (inputValidator != null && !inputValidator.IsValid(v is ValueType && inputValidator.IsNumber ? ValueText(model) : text))
+            // 数值规则下 bool 按 1/0 计
+            if (inputValidator != null && !inputValidator.IsValid(v is bool b ? (inputValidator.IsNumber ? (b ? "1" : "0") : text) : v is ValueType && inputValidator.IsNumber ? ValueText(model) : text))
                 return inputValidator.error;
             if (regexValidator != null && text.Length > 0 && !regexValidator.IsValid(text))
                 return regexValidator.error;

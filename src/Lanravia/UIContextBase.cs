@@ -156,7 +156,8 @@ namespace Lanravia
                 var result = new ResultModel(Key);
                 foreach (var item in formValidatorArray)
                 {
-                    if (!checkHidden && !item.display) continue;
+                    // 禁用的字段不提交，不校验
+                    if (item.disable || (!checkHidden && !item.display)) continue;
                     var error = item.Check(model);
                     if (error != null)
                     {

@@ -20,6 +20,21 @@ namespace Lanravia.Shop.Tests
         }
 
         /// <summary>
+        /// 站点、商品栏目类型（默认商品字段加一个“规格” SpecData 字段）和一个该类型的栏目
+        /// </summary>
+        public static (long webId, long typeId, Channel channel) Shop()
+        {
+            var web = new WebInfo { status = true };
+            MySystemDataServiceBase<WebInfo>.WriteContext.InsertEntity(web);
+            var type = new WebInfoChannelType { Name = "商品", ControllerName = "shop", ActionName = "product", IsSetProduct = true, TargetWebInfoId = web.ID };
+            MySystemDataServiceBase<WebInfoChannelType>.WriteContext.InsertEntity(type);
+            var fields = ProductConfigManager.GetConfigList(type.ID);
+            fields.Add(new ProductConfig { WebInfoChannelTypeId = type.ID, Name = "SpecData", Title = "规格", DoNetControl = Enum.DoNetControl.TextArea, Pid = 1200, MinLength = "1", LengthError = "请填写规格" });
+            DAL.ProductConfigServices.InsertList(fields);
+            return (web.ID, type.ID, Channel(web.ID, type.ID));
+        }
+
+        /// <summary>
         /// 插入一个栏目
         /// </summary>
         public static Channel Channel(long webId, long typeId = 1)
