@@ -1,4 +1,4 @@
-using System.Web;
+using System.Net;
 
 namespace Lanravia
 {
@@ -12,7 +12,7 @@ namespace Lanravia
         /// </summary>
         public static string HtmlEncode(string str)
         {
-            return string.IsNullOrEmpty(str) ? string.Empty : HttpUtility.HtmlEncode(str);
+            return string.IsNullOrEmpty(str) ? string.Empty : WebUtility.HtmlEncode(str);
         }
 
         /// <summary>
@@ -20,7 +20,7 @@ namespace Lanravia
         /// </summary>
         public static string UrlEncode(string str)
         {
-            return string.IsNullOrEmpty(str) ? string.Empty : HttpUtility.UrlEncode(str);
+            return string.IsNullOrEmpty(str) ? string.Empty : WebUtility.UrlEncode(str);
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Net;
 using System.Web;
 
 namespace Lanravia
@@ -171,14 +172,14 @@ namespace Lanravia
         /// </summary>
         public static string Input(DoNetControl control, string name, string placeholder, string value, object param, string paramText, bool disabled)
         {
-            string n = HttpUtility.HtmlAttributeEncode(name), v = HttpUtility.HtmlAttributeEncode(value ?? ""), ph = HttpUtility.HtmlAttributeEncode(placeholder ?? "");
+            string n = WebUtility.HtmlEncode(name), v = WebUtility.HtmlEncode(value ?? ""), ph = WebUtility.HtmlEncode(placeholder ?? "");
             string dis = disabled ? " disabled=\"disabled\"" : "";
             var sb = new StringBuilder();
             switch (control)
             {
                 case DoNetControl.TextArea:
                 case DoNetControl.html:
-                    sb.AppendFormat("<textarea id=\"{0}\" name=\"{0}\" placeholder=\"{1}\"{2}>{3}</textarea>", n, ph, dis, HttpUtility.HtmlEncode(value ?? ""));
+                    sb.AppendFormat("<textarea id=\"{0}\" name=\"{0}\" placeholder=\"{1}\"{2}>{3}</textarea>", n, ph, dis, WebUtility.HtmlEncode(value ?? ""));
                     break;
                 case DoNetControl.Num:
                     sb.AppendFormat("<input type=\"number\" step=\"any\" id=\"{0}\" name=\"{0}\" value=\"{1}\" placeholder=\"{2}\"{3} />", n, v, ph, dis);
@@ -189,31 +190,31 @@ namespace Lanravia
                 case DoNetControl.Switch:
                     var labels = (placeholder ?? "").Split('|');
                     sb.AppendFormat("<select id=\"{0}\" name=\"{0}\"{1}><option value=\"true\"{2}>{3}</option><option value=\"false\"{4}>{5}</option></select>", n, dis,
-                        value == "true" ? " selected=\"selected\"" : "", HttpUtility.HtmlEncode(labels.Length == 2 ? labels[0] : "是"),
-                        value == "true" ? "" : " selected=\"selected\"", HttpUtility.HtmlEncode(labels.Length == 2 ? labels[1] : "否"));
+                        value == "true" ? " selected=\"selected\"" : "", WebUtility.HtmlEncode(labels.Length == 2 ? labels[0] : "是"),
+                        value == "true" ? "" : " selected=\"selected\"", WebUtility.HtmlEncode(labels.Length == 2 ? labels[1] : "否"));
                     break;
                 case DoNetControl.Radio:
                     foreach (var o in Options(param))
-                        sb.AppendFormat("<label><input type=\"radio\" name=\"{0}\" value=\"{1}\"{2}{3} />{4}</label>", n, HttpUtility.HtmlAttributeEncode(o.value),
-                            o.value == value ? " checked=\"checked\"" : "", dis, HttpUtility.HtmlEncode(o.title));
+                        sb.AppendFormat("<label><input type=\"radio\" name=\"{0}\" value=\"{1}\"{2}{3} />{4}</label>", n, WebUtility.HtmlEncode(o.value),
+                            o.value == value ? " checked=\"checked\"" : "", dis, WebUtility.HtmlEncode(o.title));
                     break;
                 case DoNetControl.CheckTable:
                     var selected = (value ?? "").Split(',');
                     sb.AppendFormat("<div class=\"lr-checktable\" data-name=\"{0}\"><input type=\"hidden\" id=\"{0}\" name=\"{0}\" value=\"{1}\" />", n, v);
                     foreach (var o in Options(param))
-                        sb.AppendFormat("<label><input type=\"checkbox\" value=\"{0}\"{1}{2} />{3}</label>", HttpUtility.HtmlAttributeEncode(o.value),
-                            selected.Contains(o.value) ? " checked=\"checked\"" : "", dis, HttpUtility.HtmlEncode(o.title));
+                        sb.AppendFormat("<label><input type=\"checkbox\" value=\"{0}\"{1}{2} />{3}</label>", WebUtility.HtmlEncode(o.value),
+                            selected.Contains(o.value) ? " checked=\"checked\"" : "", dis, WebUtility.HtmlEncode(o.title));
                     sb.Append("</div>");
                     break;
                 case DoNetControl.Photo:
                 case DoNetControl.多图片上传:
                 case DoNetControl.InputFile:
                     sb.AppendFormat("<span class=\"lr-upload\" data-multiple=\"{4}\" data-option=\"{5}\"><input type=\"text\" id=\"{0}\" name=\"{0}\" value=\"{1}\" placeholder=\"{2}\"{3} /><input type=\"file\" class=\"lr-upload-file\"{3} /></span>",
-                        n, v, ph, dis, control == DoNetControl.多图片上传 ? "true" : "false", HttpUtility.HtmlAttributeEncode(paramText ?? ""));
+                        n, v, ph, dis, control == DoNetControl.多图片上传 ? "true" : "false", WebUtility.HtmlEncode(paramText ?? ""));
                     break;
                 case DoNetControl.图片查看组件:
                     foreach (var src in (value ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-                        sb.AppendFormat("<a href=\"{0}\" target=\"_blank\"><img src=\"{0}\" style=\"max-height:80px\" /></a>", HttpUtility.HtmlAttributeEncode(src));
+                        sb.AppendFormat("<a href=\"{0}\" target=\"_blank\"><img src=\"{0}\" style=\"max-height:80px\" /></a>", WebUtility.HtmlEncode(src));
                     sb.AppendFormat("<input type=\"hidden\" id=\"{0}\" name=\"{0}\" value=\"{1}\" />", n, v);
                     break;
                 case DoNetControl.只读文本框:
@@ -231,10 +232,10 @@ namespace Lanravia
                         sb.AppendFormat("<input type=\"number\" class=\"lr-user\" id=\"{0}\" name=\"{0}\" value=\"{1}\" placeholder=\"{2}\"{3} />", n, v, ph, dis);
                         break;
                     }
-                    sb.AppendFormat("<select id=\"{0}\" name=\"{0}\"{1}><option value=\"\">{2}</option>", n, dis, HttpUtility.HtmlEncode(placeholder ?? ""));
+                    sb.AppendFormat("<select id=\"{0}\" name=\"{0}\"{1}><option value=\"\">{2}</option>", n, dis, WebUtility.HtmlEncode(placeholder ?? ""));
                     foreach (var o in options)
-                        sb.AppendFormat("<option value=\"{0}\"{1}{2}>{3}</option>", HttpUtility.HtmlAttributeEncode(o.value),
-                            o.value == value ? " selected=\"selected\"" : "", o.disabled ? " disabled=\"disabled\"" : "", HttpUtility.HtmlEncode(o.title));
+                        sb.AppendFormat("<option value=\"{0}\"{1}{2}>{3}</option>", WebUtility.HtmlEncode(o.value),
+                            o.value == value ? " selected=\"selected\"" : "", o.disabled ? " disabled=\"disabled\"" : "", WebUtility.HtmlEncode(o.title));
                     sb.Append("</select>");
                     break;
                 default:

@@ -1,3 +1,4 @@
+using System.Net;
 using System;
 using System.Collections.Generic;
 using System.Web;
@@ -49,13 +50,13 @@ namespace Lanravia
                 url = url.Substring(0, mark);
             }
 
-            string pair = HttpUtility.UrlEncode(key) + "=" + HttpUtility.UrlEncode(value ?? string.Empty);
+            string pair = WebUtility.UrlEncode(key) + "=" + WebUtility.UrlEncode(value ?? string.Empty);
             var parts = new List<string>();
             bool replaced = false;
             foreach (var p in query.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 int eq = p.IndexOf('=');
-                string name = HttpUtility.UrlDecode(eq >= 0 ? p.Substring(0, eq) : p);
+                string name = WebUtility.UrlDecode(eq >= 0 ? p.Substring(0, eq) : p);
                 if (string.Equals(name, key, StringComparison.OrdinalIgnoreCase))
                 {
                     if (!replaced) parts.Add(pair);

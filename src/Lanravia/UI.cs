@@ -39,6 +39,14 @@ namespace Lanravia
             }
         }
 
+        /// <summary>
+        /// 字符串转为 js 单引号字符串字面量
+        /// </summary>
+        public static string GetJavaEscapeValue(string value)
+        {
+            return "'" + (value ?? "").Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n").Replace("</", "<\\/") + "'";
+        }
+
         static Dictionary<string, string> EnumList<T>() where T : struct
         {
             return System.Enum.GetValues(typeof(T)).Cast<T>().Distinct().ToDictionary(v => v.ToString(), v => v.ToString());
@@ -79,6 +87,11 @@ namespace Lanravia
             return string.Format("<img class=\"{0}\" src=\"{1}\" data-big=\"{2}\" width=\"{3}\" height=\"{4}\" alt=\"{5}\" />",
                 EncodingHelper.HtmlEncode(cssClass), EncodingHelper.HtmlEncode(src), EncodingHelper.HtmlEncode(bigSrc), width, height, EncodingHelper.HtmlEncode(title));
         }
+
+        /// <summary>
+        /// 链接地址，空地址为不跳转的 js 地址
+        /// </summary>
+        public static string GetLinkUrl(string url) => string.IsNullOrWhiteSpace(url) ? "javascript:void(0);" : url;
 
         public static string GetLink(string text, string url, string target, string cssClass, string title, string style)
         {

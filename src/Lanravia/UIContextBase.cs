@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
+using System.Net;
 using System.Web;
 
 namespace Lanravia
@@ -23,8 +24,8 @@ namespace Lanravia
         /// </summary>
         public static FormValidator SimpleFormValidator(string title, string key) => new FormValidator(title, key);
 
-        static string Attr(string s) => HttpUtility.HtmlAttributeEncode(s ?? "");
-        static string Html(string s) => HttpUtility.HtmlEncode(s ?? "");
+        static string Attr(string s) => WebUtility.HtmlEncode(s ?? "");
+        static string Html(string s) => WebUtility.HtmlEncode(s ?? "");
 
         #region 列表
 

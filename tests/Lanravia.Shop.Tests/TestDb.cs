@@ -35,6 +35,25 @@ namespace Lanravia.Shop.Tests
         }
 
         /// <summary>
+        /// 商城设置、运费模板（按件，未覆盖区域不发货）、一个国家及其配送区域、会员，和一个有两个 SKU 的商品
+        /// </summary>
+        public static (MemberUsers member, Product product, int countryId) Store(int maxAddress = 2)
+        {
+            var (webId, typeId, channel) = Shop();
+            ShopConfigManager.Update(new ShopConfig { CurrencySymbol = "USD", MaxShopNumber = 100, MaxAddress = maxAddress, AutoClose = 30, AutoReceiptDay = 7, IsRate = true, RateDay = 10, IsLoginBuy = false });
+            ShipTemplateManager.Update(new ShipTemplate { Title = "ship", ShipTemplateType = Enum.ShipTemplateType.Number, NoShipPriceType = Enum.NoShipPriceType.NotShip, FirstEstimate = 1, FirstPrice = 5, AddEstimate = 1, AddPrice = 1 });
+            var country = new Country { title = "法国", titleEn = "France" };
+            MySystemDataServiceBase<Country>.WriteContext.InsertEntity(country);
+            BLL.ShipAreaTemplateManager.Insert(new ShipAreaTemplate { Title = "FR", Area = "C_" + country.ID, FirstEstimate = 1, FirstPrice = 5, AddEstimate = 1, AddPrice = 1, Status = true, sortTime = TimeHelper.Now });
+            var member = new MemberUsers { UserName = "member", Email = "m@example.com", Status = true };
+            MySystemDataServiceBase<MemberUsers>.WriteContext.InsertEntity(member);
+            var spec = "[{\"Keys\":{\"Color\":\"Red\"},\"Sku\":\"R1\",\"Stock\":10,\"Status\":true,\"Image\":\"/u/r.jpg\",\"Price\":10,\"MarketPrice\":12,\"Weight\":0.5},"
+                + "{\"Keys\":{\"Color\":\"Blue\"},\"Sku\":\"B1\",\"Stock\":3,\"Status\":true,\"Image\":\"/u/b.jpg\",\"Price\":20,\"MarketPrice\":25,\"Weight\":1}]";
+            var product = (Product)BLL.ProductManager.Insert(new Product { channelId = channel.ID, title = "Shirt", sortTime = TimeHelper.Now, SpecData = spec }, webId, typeId).content;
+            return (member, product, country.ID);
+        }
+
+        /// <summary>
         /// 插入一个栏目
         /// </summary>
         public static Channel Channel(long webId, long typeId = 1)

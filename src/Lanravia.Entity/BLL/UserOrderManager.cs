@@ -24,7 +24,7 @@ namespace Lanravia.BLL
 		/// <returns></returns>
 		public static Lanravia.UIContextBase.FlexiGrid GetGrid(long webId)
         {
-            var web = Lanravia.WebInfoManager.GetModelbyCacheId(webId);
+            var web = Lanravia.BLL.WebInfoManager.GetModelbyCacheId(webId);
             var dom = Lanravia.UIContextBase.SimpleGrid("Shop_ApiManager", Command + "List").SetUsePager(true);
 
             dom

@@ -497,7 +497,7 @@ namespace Lanravia.BLL
                             if (_userm != null)
                                 MemberUserLogManager.Insert(MemberUsersLogType.BasicInfoEdit, _userm.ID, _userm.Mobile, _userm.Email, _userm.UserName, "添加收货地址！");
 
-                            UserAddressHistoryManager.Insert(model);
+                            UserAddressHistoryManager.Insert(model, false);
                             if (model.IsDefault)
                             {
                                 var currentId = model.ID;

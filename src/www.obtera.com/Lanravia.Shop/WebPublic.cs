@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using Lanravia.Article;
-using Lanravia.Article.BLL;
-using Lanravia.Article.Models;
 using Lanravia.BLL;
 using Lanravia.Enum;
 using Lanravia.Models;
-using Lanravia.Shop;
 
 namespace Lanravia
 {

@@ -1,6 +1,5 @@
 using Lanravia.DAL;
 using Lanravia.Enum;
-using Lanravia.GridConfig;
 using Lanravia.MySystemData;
 using static Lanravia.UIContextBase;
 using System;
@@ -86,7 +85,7 @@ namespace Lanravia.BLL
 
             grid
              .AddGridSearch(new GridSearch(DoNetControl.下拉列表_编辑器Ajax, true, "UserId", "请选择用户", "", 0, typeof(UserSelectOneAjaxController).FullName, ""))
-             .AddGridSearch(new GridSearch(DoNetControl.下拉列表_静态数据, true, "ProductId", "请选择产品", "", 0, ProductManager.GetDictionaryList(webId), ""))
+             .AddGridSearch(new GridSearch(DoNetControl.下拉列表_静态数据, true, "ProductId", "请选择产品", "", 0, ProductManager.GetDictionaryList(webId, 0L), ""))
               .AddGridSearch(new GridSearch(DoNetControl.文本框, true, "Sku", "Sku", "", 50, "", ""))
              .AddGridSearch(new GridSearch(DoNetControl.文本框, true, "Title", "标签名", "", 50, "", ""));
             return grid;
