@@ -5,7 +5,7 @@ using System.Web.Routing;
 namespace Lanravia
 {
     /// <summary>
-    /// 应用程序入口：注册路由，建表
+    /// 应用程序入口：注册路由，建表与初始数据
     /// </summary>
     public class MvcApplication : System.Web.HttpApplication
     {
@@ -13,15 +13,18 @@ namespace Lanravia
         {
             GlobalConfiguration.Configure(RegisterApiRoutes);
             RegisterRoutes(RouteTable.Routes);
-            //创建缺少的表
+            //创建缺少的表，空数据库写入初始数据
             MySystemData.DataModel.CreateTables();
+            MySystemData.DataSeed.Apply(Server.MapPath("~/App_Data/seed.json"));
         }
 
         /// <summary>
-        /// 后台接口：/api/{webId}/{controller}/{action}/{webInfoChannelTypeId}
+        /// 后台接口：/api/{webId}/{controller}/{action}/{webInfoChannelTypeId}；公共接口 /api/web/{action}；上传 /selectapi/{webId}/Upload
         /// </summary>
         public static void RegisterApiRoutes(HttpConfiguration config)
         {
+            config.Routes.MapHttpRoute("WebApi", "api/web/{action}", new { controller = "WebApi" });
+            config.Routes.MapHttpRoute("SelectApi", "selectapi/{webId}/{action}", new { controller = "SelectApi" }, new { webId = @"\d+" });
             config.Routes.MapHttpRoute("ManagerApi", "api/{webId}/{controller}/{action}/{webInfoChannelTypeId}",
                 new { webInfoChannelTypeId = RouteParameter.Optional }, new { webId = @"\d+" });
         }

@@ -74,6 +74,22 @@ namespace Lanravia
     public static class SystemUIHelper
     {
         public static object ToResultJson<T>(UIContextBase.FlexiGrid grid, int page, long total, IList<T> list) => grid.ToResultJson(page, total, list);
+
+        /// <summary>
+        /// 后台页面需要的脚本：jQuery 与后台脚本
+        /// </summary>
+        public static MyDictionary<string, ScriptType> GetRequiredScriptList(bool all = true)
+        {
+            return new MyDictionary<string, ScriptType>
+            {
+                { "/node_modules/jquery/dist/jquery.min.js", ScriptType.Js },
+                { "/scripts/lanravia.js", ScriptType.Js },
+            };
+        }
+
+        public static KeyValuePair<MyDictionary<string, ScriptType>, string> ToHtml(UIContextBase.FlexiGrid grid) => grid.ToHtml();
+
+        public static KeyValuePair<MyDictionary<string, ScriptType>, string> ToSetHtml(UIContextBase.FormValidator form, object model) => form.ToSetHtml(model);
     }
 
     /// <summary>

@@ -82,14 +82,14 @@ namespace Lanravia
                 sb.Append("<div class=\"lr-grid-buttons\">");
                 foreach (var b in Buttons)
                     sb.AppendFormat("<button type=\"button\" class=\"lr-btn {0}\" data-type=\"{1}\" data-controller=\"{2}\" data-url=\"{3}\">{4}</button>",
-                        Attr(b.icon), b.type, Attr(b.controller), Attr(b.url), Html(b.title));
+                        Attr(b.icon), (int)b.type, Attr(b.controller), Attr(b.url), Html(b.title));
                 sb.Append("</div><table class=\"lr-grid-table\"><thead><tr><th><input type=\"checkbox\" class=\"lr-check-all\" /></th>");
                 foreach (var c in Columns)
                     sb.AppendFormat("<th data-name=\"{0}\" data-align=\"{1}\" data-switch=\"{2}\" style=\"width:{3}px\">{4}</th>",
                         Attr(c.name), Attr(c.align), c is GridColumnSwitch sw ? Attr(sw.controller + "|" + sw.url) : "", c.width, Html(c.title));
                 foreach (var b in ColumnButtons)
                     sb.AppendFormat("<th data-button=\"{0}\" data-type=\"{1}\" data-controller=\"{2}\" data-url=\"{3}\" data-title=\"{4}\" class=\"{5}\"></th>",
-                        Attr(b.name), b.type, Attr(b.controller), Attr(b.url), Attr(b.title), Attr(b.icon));
+                        Attr(b.name), (int)b.type, Attr(b.controller), Attr(b.url), Attr(b.title), Attr(b.icon));
                 sb.Append("</tr></thead><tbody></tbody></table><div class=\"lr-grid-pager\"></div></div>");
                 return new KeyValuePair<MyDictionary<string, ScriptType>, string>(new MyDictionary<string, ScriptType>(), sb.ToString());
             }
@@ -183,8 +183,8 @@ namespace Lanravia
             KeyValuePair<MyDictionary<string, ScriptType>, string> Render(object model, bool view)
             {
                 var sb = new StringBuilder();
-                sb.AppendFormat("<form class=\"lr-form\" data-controller=\"{0}\" data-action=\"{1}\"><fieldset><legend>{2}</legend>",
-                    Attr(PostController), Attr(PostAction), Html(Title));
+                sb.AppendFormat("<form class=\"lr-form\" data-group=\"{3}\" data-controller=\"{0}\" data-action=\"{1}\"><fieldset><legend>{2}</legend>",
+                    Attr(PostController), Attr(PostAction), Html(Title), Attr(Group));
                 var id = model?.GetType().GetProperty("ID")?.GetValue(model);
                 if (id != null) sb.AppendFormat("<input type=\"hidden\" name=\"id\" value=\"{0}\" />", Attr(id.ToString()));
                 foreach (var item in formValidatorArray)
@@ -200,6 +200,9 @@ namespace Lanravia
                 }
                 if (!view) sb.Append("<div class=\"lr-field\"><button type=\"submit\">提交</button></div>");
                 sb.Append("</fieldset></form>");
+                // groupName{组}()：该表单当前的字段值
+                if (!view && System.Text.RegularExpressions.Regex.IsMatch(Group, "^\\w+$"))
+                    sb.AppendFormat("<script>function groupName{0}(){{return lrFormData($('form.lr-form[data-group=\"{0}\"]'));}}</script>", Group);
                 return new KeyValuePair<MyDictionary<string, ScriptType>, string>(new MyDictionary<string, ScriptType>(), sb.ToString());
             }
         }

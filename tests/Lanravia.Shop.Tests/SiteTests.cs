@@ -4,9 +4,16 @@ using Xunit;
 namespace Lanravia.Shop.Tests
 {
     /// <summary>
+    /// 所有经真实站点的测试共用一个站点
+    /// </summary>
+    [CollectionDefinition("site")]
+    public class SiteCollection : ICollectionFixture<SiteFixture> { }
+
+    /// <summary>
     /// 站点启动：经 nginx 与 fastcgi-mono-server4 到达应用
     /// </summary>
-    public class SiteTests : IClassFixture<SiteFixture>
+    [Collection("site")]
+    public class SiteTests
     {
         readonly SiteFixture site;
         public SiteTests(SiteFixture site) { this.site = site; }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Web;
 using System.Web.Mvc;
-using Lanravia.ArticleLabel.OldArticleLabel;
 using Lanravia.BLL;
 using Lanravia.DTO;
 using Lanravia.Enum;
@@ -82,9 +81,9 @@ namespace Lanravia.Controllers
                     vmodel.Data.Add(new DTO.AfterSalesHistory()
                     {
                         ID = 0,
-                        AfterSalesType = AfterSalesType.问题描述,
+                        AfterSalesType = (int)AfterSalesType.问题描述,
                         IsRead = true,
-                        SendFrom = SendFrom.用户,
+                        SendFrom = (int)SendFrom.用户,
                         UserAdminID = vmodel.AfterSales.UserID,
                         Content = vmodel.AfterSales.Content,
                         AddTime = vmodel.AfterSales.AddTime.FormatTimeWithTimeZone(),
@@ -99,9 +98,9 @@ namespace Lanravia.Controllers
                     vmodel.Data.Add(new DTO.AfterSalesHistory()
                     {
                         ID = 0,
-                        AfterSalesType = AfterSalesType.凭证信息,
+                        AfterSalesType = (int)AfterSalesType.凭证信息,
                         IsRead = true,
-                        SendFrom = SendFrom.用户,
+                        SendFrom = (int)SendFrom.用户,
                         UserAdminID = vmodel.AfterSales.UserID,
                         Content = vmodel.AfterSales.Images,
                         AddTime = vmodel.AfterSales.AddTime.FormatTimeWithTimeZone(),
@@ -172,7 +171,7 @@ namespace Lanravia.Controllers
         {
             public bool DeletePermissions { get; set; }
 
-            public AfterSales AfterSales { get; set; }
+            public Models.AfterSales AfterSales { get; set; }
 
             public MemberUsers User { get; set; }
 
@@ -713,7 +712,7 @@ namespace Lanravia.Controllers
             {
                 item = new UserAddress();
 
-                KeyValuePair<MyDictionary<string, ScriptType>, string> form = UserAddressManager.GetFormValidator("1")
+                KeyValuePair<MyDictionary<string, ScriptType>, string> form = UserAddressManager.GetFormValidator("1", item.CountryID)
                     .SetPostFormValidator("Shop_ApiManager", "UserAddressEdit", "", "", "", false, "", "", true, true).ToSetHtml(item);
 
                 model.FormItemList = new HtmlString(form.Value);
@@ -751,7 +750,7 @@ namespace Lanravia.Controllers
             var item = new UserAddress();
             item.UserID = classifyId;
 
-            var formItem = UserAddressManager.GetFormValidator("1")
+            var formItem = UserAddressManager.GetFormValidator("1", item.CountryID)
                 .SetPostFormValidator("Shop_ApiManager", "UserAddressAdd", "", "", "", false, "", "", true, true);
 
             if (formItem.formValidatorArray != null)
@@ -816,7 +815,7 @@ namespace Lanravia.Controllers
             {
                 item = new UserAddress();
 
-                KeyValuePair<MyDictionary<string, ScriptType>, string> form = UserAddressManager.GetFormValidator("1").ToViewHtml(item);
+                KeyValuePair<MyDictionary<string, ScriptType>, string> form = UserAddressManager.GetFormValidator("1", item.CountryID).ToViewHtml(item);
 
                 model.FormItemList = new HtmlString(form.Value);
 
@@ -890,7 +889,7 @@ namespace Lanravia.Controllers
             {
                 item = new UserAddressHistory();
 
-                KeyValuePair<MyDictionary<string, ScriptType>, string> form = UserAddressHistoryManager.GetFormValidator("1").ToSetHtml(item);
+                KeyValuePair<MyDictionary<string, ScriptType>, string> form = UserAddressHistoryManager.GetFormValidator("1", item.CountryID).ToSetHtml(item);
 
                 model.FormItemList = new HtmlString(form.Value);
 

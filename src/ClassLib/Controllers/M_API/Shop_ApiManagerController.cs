@@ -139,7 +139,7 @@ namespace Lanravia.Controllers
             long id = PostHelper.GetLong("id", 0);
             long lastId = PostHelper.GetLong("lastId", 0);
             string logTitle = "关闭售后工单管理[ID:" + id + "]";
-            resultModel = AfterSalesManager.Close(id);
+            resultModel = AfterSalesManager.Close(id, true);
             if (resultModel.success)
             {
                 PermissionsLogManager.Insert(PermissionsLogType.AfterSalesLogType.AfterSalesList, principal.UserModel.ID, principal.UserModel.UserName, principal.UserModel.Name, "成功" + logTitle);

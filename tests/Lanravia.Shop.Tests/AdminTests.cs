@@ -1,0 +1,184 @@
+using Lanravia.DAL;
+using Lanravia.Enum;
+using Lanravia.Models;
+using Lanravia.MySystemData;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Web.Mvc;
+using System.Web.Routing;
+using Xunit;
+
+namespace Lanravia.Shop.Tests
+{
+    /// <summary>
+    /// 后台任务 A1–A12：经真实站点的页面与接口，检查数据库中留下的结果
+    /// </summary>
+    [Collection("site")]
+    public class AdminTests
+    {
+        const string Api = "/api/1/Shop_ApiManager/";
+        readonly SiteFixture site;
+
+        public AdminTests(SiteFixture site) { this.site = site; site.UseSiteDatabase(); }
+
+        static void Ok(JObject res) => Assert.True((bool)res["success"], (string)res["showMessage"]);
+
+        /// <summary>
+        /// 商品类型 3 的字段（默认字段加“规格”），与一个商品
+        /// </summary>
+        long Product(string sku)
+        {
+            // 商品表单需要的字段（缺少的经接口添加）
+            foreach (var (name, control, min) in new[] { ("channelId", "cascade", "1"), ("title", "Text", "1"), ("sortTime", "Date", "1"), ("SpecData", "TextArea", "1") })
+                if (ProductConfigServices.GetCount(c => c.WebInfoChannelTypeId == 3 && c.Name == name) == 0)
+                    Ok(site.Post(Api + "ProductConfigAdd", ("WebInfoChannelTypeId", 3), ("Title", name), ("Name", name), ("DoNetControl", control), ("Pid", 1), ("IsDisplay", true), ("FormValidType", "None"), ("MinLength", min), ("MaxLength", "5000")));
+            var spec = "[{\"Keys\":{\"Color\":\"Red\"},\"Sku\":\"" + sku + "\",\"Stock\":10,\"Status\":true,\"Image\":\"/u/r.jpg\",\"Price\":9.9,\"MarketPrice\":12,\"Weight\":0.5}]";
+            Ok(site.Post(Api + "ProductAdd/3", ("channelId", 3), ("title", "Shirt " + sku), ("sortTime", "2026-01-01 10:00:00"), ("SpecData", spec)));
+            return MySystemDataServiceBase<ProductSku>.GetAllList(0, s => s.Sku == sku).Single().ProductId;
+        }
+
+        [Fact]
+        public void A1_AfterSales_AddReplyCloseView()
+        {
+            Ok(site.Post(Api + "AfterSalesAdd", ("UserID", 1), ("UserOrderID", 0), ("Title", "Broken zip"), ("Content", "The zip broke")));
+            var ticket = MySystemDataServiceBase<AfterSales>.GetAllList(0, t => t.Title == "Broken zip").Single();
+            Ok(site.Post(Api + "AfterSalesReply", ("id", ticket.ID), ("lastId", 0), ("AfterSalesType", "Text"), ("Content", "We send a new one")));
+            Ok(site.Post(Api + "AfterSalesClose", ("id", ticket.ID), ("lastId", 0)));
+            Assert.Equal(AfterSalesStatus.已完成, AfterSalesServices.GetModelbyId(ticket.ID).Status);
+            Assert.Equal(2, MySystemDataServiceBase<AfterSalesHistory>.GetCount(h => h.AfterSalesID == ticket.ID));
+            Assert.Contains("We send a new one", site.Page("/1/Shop_Manager/AfterSalesView?id=" + ticket.ID));
+        }
+
+        [Fact]
+        public void A2_Product_AddListStatus()
+        {
+            var id = Product("A2-1");
+            Assert.Contains("Shirt A2-1", site.Post(Api + "ProductList/3", ("page", 1), ("rp", 20)).ToString());
+            Ok(site.Post(Api + "ProductStatus/3", ("id", id), ("status", false)));
+            Assert.False(ProductServices.GetModelbyId(id).Status);
+            Assert.Equal(HttpStatusCode.OK, site.Get("/1/Shop_Manager/ProductEdit/3?id=" + id).StatusCode);
+        }
+
+        [Fact]
+        public void A3_ProductConfig_Add()
+        {
+            Ok(site.Post(Api + "ProductConfigAdd", ("WebInfoChannelTypeId", 3), ("Title", "包装"), ("Name", "packing"), ("DoNetControl", "TextArea"), ("Pid", 1400), ("FormValidType", "None"), ("MinLength", "0"), ("MaxLength", "500")));
+            Assert.Equal(1, ProductConfigServices.GetCount(c => c.WebInfoChannelTypeId == 3 && c.Name == "packing"));
+            Assert.Equal(10003, (int)site.Post(Api + "ProductConfigAdd", ("WebInfoChannelTypeId", 3), ("Title", "包装"), ("Name", "packing"), ("DoNetControl", "Text"), ("Pid", 1), ("FormValidType", "None"))["code"]);
+        }
+
+        [Fact]
+        public void A4_ProductSku_AddEditStock()
+        {
+            var productId = Product("A4-1");
+            Ok(site.Post(Api + "ProductSkuAdd", ("ProductId", productId), ("Title", "Blue"), ("Sku", "A4-2"), ("Value", "Blue"), ("Image", "/u/b.jpg"), ("Weight", 1), ("MarketPrice", 2), ("Price", 1.5), ("Stock", 4), ("Status", true)));
+            var sku = MySystemDataServiceBase<ProductSku>.GetAllList(0, s => s.Sku == "A4-2").Single();
+            Ok(site.Post(Api + "ProductSkuEdit", ("id", sku.ID), ("Title", "Blue"), ("Sku", "A4-2"), ("Value", "Blue"), ("Image", "/u/b.jpg"), ("Weight", 1), ("MarketPrice", 2), ("Price", 1.5), ("Stock", 40), ("Status", true)));
+            Assert.Equal(40, ProductSkuServices.GetModelbyId(sku.ID).Stock);
+        }
+
+        [Fact]
+        public void A5_ShopCart_ListDelete()
+        {
+            var productId = Product("A5-1");
+            var cart = new ShopCart { UserId = 1, ProductId = productId, Sku = "A5-1", Number = 2, Title = "cart-a5" };
+            ShopCartServices.Insert(cart);
+            Assert.Contains("cart-a5", site.Post(Api + "ShopCartList", ("page", 1), ("rp", 20)).ToString());
+            Ok(site.Post(Api + "ShopCartDelete", ("id", cart.ID)));
+            Assert.Null(ShopCartServices.GetModelbyId(cart.ID));
+        }
+
+        [Fact]
+        public void A6_ShopConfig_SaveAndReadBack()
+        {
+            Ok(site.Post("/api/1/shop_apimanager/ShopConfig", ("CurrencySymbol", "USD"), ("MaxShopNumber", 12), ("MaxAddress", 3), ("AutoClose", 30), ("AutoReceiptDay", 7), ("IsLoginBuy", false)));
+            Assert.Equal(12, MySystemDataServiceBase<ShopConfig>.GetAllList(1)[0].MaxShopNumber);
+            Assert.Equal("单产品购买数量请输入0-99999之间的数字", (string)site.Post("/api/1/shop_apimanager/ShopConfig", ("CurrencySymbol", "USD"), ("MaxShopNumber", 100000))["showMessage"]);
+            Assert.Contains("value=\"12\"", site.Page("/1/Shop_Manager/ShopConfig"));
+        }
+
+        [Fact]
+        public void A7_UserAddress_AddEdit()
+        {
+            Ok(site.Post(Api + "UserAddressAdd", ("UserID", 1), ("AsName", "a7"), ("FirstName", "Ann"), ("LastName", "Lee"), ("PhoneCode", "+33"), ("Phone", "12"), ("CountryID", 3), ("City", "Paris"), ("StreetAddress", "1 rue"), ("ZipCode", "75001"), ("IsDefault", true)));
+            var address = MySystemDataServiceBase<UserAddress>.GetAllList(0, a => a.AsName == "a7").Single();
+            Assert.Equal("33", address.PhoneCode);
+            Ok(site.Post(Api + "UserAddressEdit", ("id", address.ID), ("UserID", 1), ("AsName", "a7"), ("FirstName", "Ann"), ("LastName", "Lee"), ("PhoneCode", "33"), ("Phone", "12"), ("CountryID", 3), ("City", "Lyon"), ("StreetAddress", "1 rue"), ("ZipCode", "69001"), ("IsDefault", true)));
+            Assert.Equal("Lyon", UserAddressServices.GetModelbyId(address.ID).City);
+        }
+
+        [Fact]
+        public void A8_UserAddressHistory_ListDelete()
+        {
+            var id = UserAddressHistoryServices.Insert(new UserAddressHistory { UserID = 1, AsName = "history-a8", CountryID = 3 });
+            Assert.Contains("history-a8", site.Post(Api + "UserAddressHistoryList", ("page", 1), ("rp", 20)).ToString());
+            Ok(site.Post(Api + "UserAddressHistoryDelete", ("id", id)));
+            Assert.Null(UserAddressHistoryServices.GetModelbyId(id));
+        }
+
+        [Fact]
+        public void A9_Order_ShipWithHistory()
+        {
+            var order = new UserOrder { UserID = 1, Email = "member@example.com", Status = UserOrderStatus.待发货, CountryID = 3, Price = 10, TotalPrice = 10, UserOrderItemList = new List<UserOrderItem>() };
+            order.ID = UserOrderServices.Insert(order);
+            Assert.Contains("member@example.com", site.Page("/1/Shop_Manager/UserOrderEdit?id=" + order.ID));
+            Ok(site.Post(Api + "UserOrderShip", ("id", order.ID), ("ShipChannel", "DHL"), ("ShipNo", "123")));
+            Assert.Equal(UserOrderStatus.待收货, UserOrderServices.GetModelbyId(order.ID).Status);
+            Assert.Contains("DHL", site.Post(Api + "UserOrderHistoryLogList", ("UserOrderID", order.ID), ("page", 1), ("rp", 20)).ToString());
+        }
+
+        [Fact]
+        public void A10_ShipAreaTemplate_AddList()
+        {
+            Ok(site.Post(Api + "ShipAreaTemplateAdd", ("Title", "area-a10"), ("Area", "C_3"), ("FirstEstimate", 1), ("FirstPrice", 5), ("AddEstimate", 1), ("AddPrice", 2), ("sortTime", "2026-01-01 10:00:00"), ("Status", true)));
+            Assert.Equal("C_3", MySystemDataServiceBase<ShipAreaTemplate>.GetAllList(0, a => a.Title == "area-a10").Single().Area);
+            Assert.Contains("area-a10", site.Post(Api + "ShipAreaTemplateList", ("page", 1), ("rp", 20)).ToString());
+        }
+
+        [Fact]
+        public void A11_ShipTemplate_Save()
+        {
+            Ok(site.Post("/api/1/shop_apimanager/ShipTemplate", ("Title", "global"), ("ShipTemplateType", "Weight"), ("NoShipPriceType", "Ship"), ("FirstEstimate", 1), ("FirstPrice", 5), ("AddEstimate", 1), ("AddPrice", 2)));
+            Assert.Equal(ShipTemplateType.Weight, MySystemDataServiceBase<ShipTemplate>.GetAllList(1)[0].ShipTemplateType);
+        }
+
+        [Fact]
+        public void A12_UserAddressConfig_AddCopy()
+        {
+            Ok(site.Post("/api/1/UserAddressConfig_ApiManager/UserAddressConfigAdd", ("Title", "城市"), ("Name", "City"), ("DoNetControl", "Text"), ("Pid", 1), ("FormValidType", "None")));
+            var row = MySystemDataServiceBase<UserAddressConfig>.GetAllList(0, c => c.Name == "City").Single();
+            Ok(site.Post("/api/1/UserAddressConfig_ApiManager/UserAddressConfigCopy", ("id", row.ID)));
+            Assert.Equal(2, MySystemDataServiceBase<UserAddressConfig>.GetCount(c => c.Name == "City"));
+        }
+
+        [Fact]
+        public void Attributes_RefuseNobodyAndMissingKey()
+        {
+            var page = new Models.PageAdminValidateAttribute("ProductList", true, true);
+            var routes = new RouteData();
+            routes.Values["webInfoChannelTypeId"] = "3";
+            var context = new ActionExecutingContext { RouteData = routes };
+            try
+            {
+                SignInStandIn.AdminUserName = "";
+                page.OnActionExecuting(context);
+                Assert.Equal(401, ((HttpStatusCodeResult)context.Result).StatusCode);
+
+                MySystemDataServiceBase<PermissionsAdmin>.WriteContext.InsertEntity(new PermissionsAdmin { UserName = "clerk", Name = "clerk", PermissionsList = "ProductList_4" });
+                SignInStandIn.AdminUserName = "clerk";
+                context.Result = null;
+                page.OnActionExecuting(context);
+                Assert.Equal(403, ((HttpStatusCodeResult)context.Result).StatusCode);
+
+                SignInStandIn.AdminUserName = "admin";
+                context.Result = null;
+                page.OnActionExecuting(context);
+                Assert.Null(context.Result);
+            }
+            finally { SignInStandIn.AdminUserName = null; }
+        }
+    }
+}
