@@ -88,6 +88,16 @@
         });
     }
 
+    // 用户选择：输入 ID、用户名或邮箱查找会员
+    $(document).on('input', 'input.lr-user', function () {
+        var input = $(this), list = input.attr('list') || ('lr-user-' + input.attr('name'));
+        if (!input.attr('list')) input.attr('list', list).after($('<datalist></datalist>').attr('id', list));
+        post(apiUrl('UserSelectOneAjax', 'Search'), { keyText: input.val() }, function (res) {
+            var dl = $('#' + list).empty();
+            $.each(res.content || [], function (i, u) { dl.append($('<option></option>').val(u.ID).text(u.title)); });
+        });
+    });
+
     function initGrid(grid) {
         var page = 1, rp = 20, total = 0;
         var columns = grid.find('th[data-name]'), buttons = grid.find('th[data-button]');
