@@ -30,11 +30,15 @@ namespace Lanravia
         }
 
         /// <summary>
-        /// 后台页面：/{webId}/{controller}/{action}/{webInfoChannelTypeId}
+        /// 前台商城与后台页面：/{webId}/{controller}/{action}/{webInfoChannelTypeId}
         /// </summary>
         public static void RegisterRoutes(RouteCollection routes)
         {
             routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
+            //前台商城：栏目地址模板 /shop/{action}/{channelId}/{articleId}，站点为 appSettings 的 Shop.WebId
+            routes.MapRoute("Shop", "shop/{action}/{channelId}/{articleId}",
+                new { controller = "Shop", articleId = UrlParameter.Optional, webId = System.Configuration.ConfigurationManager.AppSettings["Shop.WebId"] ?? "1" },
+                new { channelId = @"\d+" });
             routes.MapRoute("Manager", "{webId}/{controller}/{action}/{webInfoChannelTypeId}",
                 new { webInfoChannelTypeId = UrlParameter.Optional }, new { webId = @"\d+" });
         }

@@ -132,6 +132,11 @@ namespace Lanravia
         }
 
         /// <summary>
+        /// 找不到页面
+        /// </summary>
+        public static System.Web.Mvc.ActionResult RedirectToNotFoundResult() => new System.Web.Mvc.HttpNotFoundResult();
+
+        /// <summary>
         /// 详情地址：替换模板中的 {channelId} 与 {articleId}
         /// </summary>
         public static string GetChildUrl(string childUrl, long channelId, long id)
