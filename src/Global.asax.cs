@@ -5,7 +5,7 @@ using System.Web.Routing;
 namespace Lanravia
 {
     /// <summary>
-    /// 应用程序入口：注册路由，建表与初始数据
+    /// 应用程序入口：注册路由，建表与初始数据，启动定时任务
     /// </summary>
     public class MvcApplication : System.Web.HttpApplication
     {
@@ -16,6 +16,9 @@ namespace Lanravia
             //创建缺少的表，空数据库写入初始数据
             MySystemData.DataModel.CreateTables();
             MySystemData.DataSeed.Apply(Server.MapPath("~/App_Data/seed.json"));
+            //定时任务（间隔秒数 appSettings 的 Job.Interval）
+            int.TryParse(System.Configuration.ConfigurationManager.AppSettings["Job.Interval"], out var interval);
+            MySubmitJobRunner.Start(System.TimeSpan.FromSeconds(interval > 0 ? interval : 60));
         }
 
         /// <summary>

@@ -43,6 +43,18 @@ namespace Lanravia
         }
 
         /// <summary>
+        /// 保存新的栏目类型，并发布给订阅者（如商品类型的默认字段与菜单）
+        /// </summary>
+        public static bool Insert(WebInfoChannelType model)
+        {
+            model.ID = WebInfoChannelTypeServices.Insert(model);
+            if (model.ID <= 0) return false;
+            RemoveCache();
+            SubscriberManager.Publish(model);
+            return true;
+        }
+
+        /// <summary>
         /// 清空缓存
         /// </summary>
         public static void RemoveCache()

@@ -33,6 +33,11 @@ namespace Lanravia.Shop.Tests
             Directory.CreateDirectory(Path.Combine(SiteDir, "App_Data"));
             foreach (var f in new[] { "seed.json", "EmailTemplates.json" })
                 File.Copy(Path.Combine(Root, "src", "App_Data", f), Path.Combine(SiteDir, "App_Data", f));
+            // 定时任务每秒执行一次
+            var config = Path.Combine(SiteDir, "Web.config");
+            var text = File.ReadAllText(config).Replace("<add key=\"Job.Interval\" value=\"60\" />", "<add key=\"Job.Interval\" value=\"1\" />");
+            File.Delete(config);
+            File.WriteAllText(config, text);
             port = 18000 + new Random().Next(1000);
             BaseUrl = "http://127.0.0.1:" + port + "/";
             Run("");

@@ -28,7 +28,7 @@ namespace Lanravia.Shop.Tests
         static UserOrder NewOrder(UserOrderStatus status)
         {
             var product = NewProduct("Order item", "SF-" + System.Guid.NewGuid().ToString("N").Substring(0, 8));
-            var order = new UserOrder { UserID = 1, Email = "member@example.com", Status = status, Price = 19, TotalPrice = 19, CurrencySymbol = "USD", FirstName = "Ann",
+            var order = new UserOrder { UserID = 1, Email = "member@example.com", Status = status, PayTime = TimeHelper.Now.AddHours(1), Price = 19, TotalPrice = 19, CurrencySymbol = "USD", FirstName = "Ann",
                 UserOrderItemList = new List<UserOrderItem> { new UserOrderItem { ProductId = product.ID, ProductTitle = "Order item", Sku = product.ProductSkuList[0].Sku, number = 2, price = 9.5m } } };
             order.ID = UserOrderServices.Insert(order);
             return order;
