@@ -374,11 +374,11 @@ namespace Lanravia
             model.SetMeta(model.Title, seoTitle, seoKeywords, seoDescription);
 
             var razorCshtmls = RazorCshtmlManager.GetAllDictionaryTo();
-            if (razorCshtmls.ContainsKey(channel.ChildRazorCshtmlId))
+            if (razorCshtmls.ContainsKey(channel.RazorCshtmlId))
             {
-                return View(model.GetCshtmlPath(razorCshtmls.GetValueOrDefault(channel.ChildRazorCshtmlId)?.Name + ".cshtml"), model);
+                return View(model.GetCshtmlPath(razorCshtmls.GetValueOrDefault(channel.RazorCshtmlId)?.Name + ".cshtml"), model);
             }
-            return View(model.GetCshtmlPath(razorCshtmls.GetValueOrDefault(webInfoChannelType.ChildRazorCshtmlId)?.Name + ".cshtml"), model);
+            return View(model.GetCshtmlPath(razorCshtmls.GetValueOrDefault(webInfoChannelType.RazorCshtmlId)?.Name + ".cshtml"), model);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Lanravia
         {
             KeyValuePair<bool, string> result = new KeyValuePair<bool, string>(false, "初始化操作");
             DateTime now = TimeHelper.Now;
-            var models = UserOrderManager.GetAllList(0, li => li.Status == UserOrderStatus.待收货 && li.ReceivingTime <= now, li => li.ID, false);
+            var models = ShopConfigManager.GetConfigByCache().AutoReceiptDay <= 0 ? null : UserOrderManager.GetAllList(0, li => li.Status == UserOrderStatus.待收货 && li.ReceivingTime <= now, li => li.ID, false);
             if (models != null && models.Count > 0)
             {
                 long successcount = 0;

@@ -60,6 +60,11 @@ namespace Lanravia.Shop.Tests
             Ok(site.Post(Api + "ProductStatus/3", ("id", id), ("status", false)));
             Assert.False(ProductServices.GetModelbyId(id).Status);
             Assert.Equal(HttpStatusCode.OK, site.Get("/1/Shop_Manager/ProductEdit/3?id=" + id).StatusCode);
+
+            // 默认字段中的“状态”绑定商品的 Status
+            var spec = "[{\"Keys\":{\"Color\":\"Red\"},\"Sku\":\"A2-2\",\"Stock\":1,\"Status\":true,\"Image\":\"/u/r.jpg\",\"Price\":9.9,\"MarketPrice\":12,\"Weight\":0.5}]";
+            Ok(site.Post(Api + "ProductAdd/3", ("channelId", 3), ("title", "Hidden"), ("sortTime", "2026-01-01 10:00:00"), ("Status", false), ("SpecData", spec)));
+            Assert.False(MySystemDataServiceBase<Product>.GetAllList(0, m => m.title == "Hidden").Single().Status);
         }
 
         [Fact]

@@ -109,6 +109,20 @@ namespace Lanravia.Shop.Tests
             Assert.Equal(now.AddMinutes(1), ProductManager.GetModelbyId(ids[0]).sortTime, TimeSpan.FromMilliseconds(1));
             Assert.Equal(now, ProductManager.GetModelbyId(ids[1]).sortTime, TimeSpan.FromMilliseconds(1));
             Assert.Equal(now.AddMinutes(2), ProductManager.GetModelbyId(ids[2]).sortTime, TimeSpan.FromMilliseconds(1));
+
+            // 上一个/下一个为相邻的商品（此时排序为 ids[1] < ids[0] < ids[2]）
+            Assert.Equal(ids[0], ProductManager.GetNextModel(ProductManager.GetModelbyId(ids[1])).ID);
+            Assert.Equal(ids[0], ProductManager.GetPrevModel(ProductManager.GetModelbyId(ids[2])).ID);
+            Assert.Equal(ids[0], ProductManager.GetNextTypeModel(ProductManager.GetModelbyId(ids[1])).ID);
+        }
+
+        [Fact]
+        public void SeededProductFields_OfferTheChannelsOfTheType()
+        {
+            var (webId, typeId, channel) = TestDb.Shop();
+            var html = ProductManager.GetFormValidator(webId, typeId, "1").ToSetHtml(new Product()).Value;
+            Assert.Contains("<option value=\"" + channel.ID + "\">", html);
+            Assert.Contains("name=\"Status\"", html);
         }
 
         [Fact]
@@ -153,6 +167,7 @@ namespace Lanravia.Shop.Tests
             Assert.Equal(6001, ShipAreaTemplateManager.MoveOrderBy(bId, false, null).code);
             Assert.Equal(now, ShipAreaTemplateManager.GetModelbyId(bId).sortTime, TimeSpan.FromMilliseconds(1));
             Assert.Equal(now.AddHours(1), ShipAreaTemplateManager.GetModelbyId(aId).sortTime, TimeSpan.FromMilliseconds(1));
+            Assert.Equal(7002, ShipAreaTemplateManager.ResetOrder(new List<long> { aId, bId }).code);
         }
 
         [Fact]

@@ -41,6 +41,12 @@ namespace Lanravia.Shop.Tests
             Assert.Equal(UserOrderStatus.待支付, UserOrderServices.GetModelbyId(later.ID).Status);
             Assert.Equal(8, Stock());
             Assert.Contains(UserOrderHistoryLogManager.GetAllList(0, l => l.UserOrderID == due.ID), l => l.UserAction == UserOrderHistoryAction.超时关闭);
+
+            // 未支付关闭(分钟)为 0：不自动关闭
+            ShopConfigManager.Update(new ShopConfig { CurrencySymbol = "USD", MaxShopNumber = 100, AutoClose = 0 });
+            var kept = Order(product.ID, UserOrderStatus.待支付, TimeHelper.Now.AddMinutes(-1), TimeHelper.Now);
+            Assert.Equal("无可执行内容", new ClearUserOrderTask().Execute().Value);
+            Assert.Equal(UserOrderStatus.待支付, UserOrderServices.GetModelbyId(kept.ID).Status);
         }
 
         [Fact]
@@ -53,6 +59,12 @@ namespace Lanravia.Shop.Tests
             Assert.True(new ClearUserOrderReceivedTask().Execute().Key);
             Assert.Equal(UserOrderStatus.已完成, UserOrderServices.GetModelbyId(due.ID).Status);
             Assert.Equal(UserOrderStatus.待收货, UserOrderServices.GetModelbyId(later.ID).Status);
+
+            // 自动收货(天)为 0：不自动确认
+            ShopConfigManager.Update(new ShopConfig { CurrencySymbol = "USD", MaxShopNumber = 100, AutoReceiptDay = 0 });
+            var kept = Order(product.ID, UserOrderStatus.待收货, TimeHelper.Now, TimeHelper.Now.AddMinutes(-1));
+            new ClearUserOrderReceivedTask().Execute();
+            Assert.Equal(UserOrderStatus.待收货, UserOrderServices.GetModelbyId(kept.ID).Status);
         }
 
         [Fact]

@@ -141,6 +141,10 @@ namespace Lanravia.Shop.Tests
             var stolen = Address(other.ID);
             stolen.ID = mine.ID;
             Assert.Equal(2002, UserAddressManager.UpdateAddress(stolen).code);
+
+            // 收货地址数量为 0：不限
+            ShopConfigManager.Update(new ShopConfig { CurrencySymbol = "USD", MaxShopNumber = 100, MaxAddress = 0 });
+            Assert.Equal(1002, UserAddressManager.AddAddress(Address(member.ID)).code);
         }
     }
 }

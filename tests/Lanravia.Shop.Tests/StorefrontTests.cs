@@ -45,6 +45,14 @@ namespace Lanravia.Shop.Tests
         }
 
         [Fact]
+        public void ProductList_ShowsTheChannelsProductsWithLinks()
+        {
+            var p = NewProduct("Listed shirt", "SF-L");
+            var page = site.Page("/shop/product/3");
+            Assert.Contains("href=\"/shop/productdetail/3/" + p.ID + "\">Listed shirt</a>", page);
+        }
+
+        [Fact]
         public void Cart_ShowsTheGuestCookieLines()
         {
             var p = NewProduct("Cookie shirt", "SF-2");

@@ -481,7 +481,7 @@ namespace Lanravia.BLL
 
                     var userId = model.UserID;
                     var maxadd = ShopConfigManager.GetConfigByCache().MaxAddress;
-                    if (GetCount((l) => l.UserID == userId) >= maxadd)
+                    if (maxadd > 0 && GetCount((l) => l.UserID == userId) >= maxadd)
                         m.Set(false, 1101, "每位用户仅允许创建" + maxadd + "条收货地址！");
                     else
                     {

@@ -383,12 +383,6 @@ namespace Lanravia.BLL
                 ress.Set(false, 7000, "请选择要重置排序的信息！");
                 return ress;
             }
-            var checklist = GetAllList(0, li => idlist.Contains(li.ID), null, false);
-            if (checklist!=null&&checklist.Count>0)
-            {
-                ress.Set(false, 7001, "部分信息已更改分类，请刷新后再试！");
-                return ress;
-            }
             var list = GetAllList(0, li => idlist.Contains(li.ID), new Dictionary<Expression<Func<ShipAreaTemplate, object>>, bool> { { m => m.sortTime, false }, { m => m.ID, false } });
             if (list == null || list.Count == 0)
             {
