@@ -46,7 +46,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 添加时间
         /// </summary>
-        public DateTime AddTime { get; set; } = DateTime.Now;
+        public DateTime AddTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 添加IP
@@ -56,7 +56,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 阅读时间
         /// </summary>
-        public DateTime ReadTime { get; set; } = DateTime.Now;
+        public DateTime ReadTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 阅读IP

@@ -21,7 +21,7 @@ namespace Lanravia.Models
         /// 内容
         /// </summary>
         public string Message { get; set; } = string.Empty;
-        public DateTime AddTime { get; set; } = DateTime.Now;
+        public DateTime AddTime { get; set; } = TimeHelper.Now;
         public string AddIp { get; set; } = string.Empty;
     }
 }

@@ -85,7 +85,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 添加时间
         /// </summary>
-        public DateTime AddTime { get; set; } = DateTime.Now;
+        public DateTime AddTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 添加IP
@@ -95,7 +95,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 最后修改时间
         /// </summary>
-        public DateTime LastTime { get; set; } = DateTime.Now;
+        public DateTime LastTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 最后修改IP

@@ -47,7 +47,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 添加时间
         /// </summary>
-        public DateTime addTime { get; set; } = DateTime.Now;
+        public DateTime addTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 添加IP
@@ -57,12 +57,12 @@ namespace Lanravia.Models
         /// <summary>
         /// 排序时间
         /// </summary>
-        public DateTime sortTime { get; set; } = DateTime.Now;
+        public DateTime sortTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 最后修改时间
         /// </summary>
-        public DateTime lastTime { get; set; } = DateTime.Now;
+        public DateTime lastTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 最后修改IP

@@ -65,7 +65,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 最后修改时间
         /// </summary>
-        public DateTime LastTime { get; set; } = DateTime.Now;
+        public DateTime LastTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 最后修改IP

@@ -50,12 +50,12 @@ namespace Lanravia.Models
         /// <summary>
         /// 排序时间
         /// </summary>
-        public DateTime sortTime { get; set; } = DateTime.Now;
+        public DateTime sortTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 添加时间
         /// </summary>
-        public DateTime AddTime { get; set; } = DateTime.Now;
+        public DateTime AddTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 添加IP
@@ -65,7 +65,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 最后修改时间
         /// </summary>
-        public DateTime LastTime { get; set; } = DateTime.Now;
+        public DateTime LastTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 最后修改IP

@@ -51,7 +51,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 添加时间
         /// </summary>
-        public DateTime AddTime { get; set; } = DateTime.Now;
+        public DateTime AddTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 添加IP
@@ -61,7 +61,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 最后修改时间
         /// </summary>
-        public DateTime LastTime { get; set; } = DateTime.Now;
+        public DateTime LastTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 最后修改IP

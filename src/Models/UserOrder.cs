@@ -243,7 +243,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 创建时间
         /// </summary>
-        public DateTime AddTime { get; set; } = DateTime.Now;
+        public DateTime AddTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 创建IP
@@ -273,12 +273,12 @@ namespace Lanravia.Models
         /// <summary>
         /// 支付时间（未支付时为自动关闭的截止时间）
         /// </summary>
-        public DateTime PayTime { get; set; } = DateTime.Now;
+        public DateTime PayTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 发货时间
         /// </summary>
-        public DateTime ShipTime { get; set; } = DateTime.Now;
+        public DateTime ShipTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 是否已收货
@@ -288,17 +288,17 @@ namespace Lanravia.Models
         /// <summary>
         /// 收货时间（发货后为自动收货的截止时间）
         /// </summary>
-        public DateTime ReceivingTime { get; set; } = DateTime.Now;
+        public DateTime ReceivingTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 评价时间
         /// </summary>
-        public DateTime RateTime { get; set; } = DateTime.Now;
+        public DateTime RateTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 最后修改时间
         /// </summary>
-        public DateTime LastTime { get; set; } = DateTime.Now;
+        public DateTime LastTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 运费提示（显示时计算，不入库）

@@ -71,7 +71,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 添加时间
         /// </summary>
-        public DateTime AddTime { get; set; } = DateTime.Now;
+        public DateTime AddTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 添加IP

@@ -92,7 +92,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 添加时间
         /// </summary>
-        public DateTime addTime { get; set; } = DateTime.Now;
+        public DateTime addTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 添加IP
@@ -102,7 +102,7 @@ namespace Lanravia.Models
         /// <summary>
         /// 评价时间
         /// </summary>
-        public DateTime RateTime { get; set; } = DateTime.Now;
+        public DateTime RateTime { get; set; } = TimeHelper.Now;
 
         /// <summary>
         /// 评价IP
