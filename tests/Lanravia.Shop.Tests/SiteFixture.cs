@@ -27,8 +27,8 @@ namespace Lanravia.Shop.Tests
             runDir = Path.Combine(tmp, "run");
             SiteDir = Path.Combine(tmp, "site");
             Directory.CreateDirectory(tmp);
-            // 站点文件以硬链接复制，App_Data 另建（只带初始数据与邮件模板）
-            Shell("cp", "-al " + Path.Combine(Root, "src") + " " + SiteDir);
+            // 复制站点文件，App_Data 另建（只带初始数据与邮件模板）
+            Shell("cp", "-a " + Path.Combine(Root, "src") + " " + SiteDir);
             Directory.Delete(Path.Combine(SiteDir, "App_Data"), true);
             Directory.CreateDirectory(Path.Combine(SiteDir, "App_Data"));
             foreach (var f in new[] { "seed.json", "EmailTemplates.json" })
@@ -105,6 +105,7 @@ namespace Lanravia.Shop.Tests
         {
             Run("stop");
             Client.Dispose();
+            Directory.Delete(Path.GetDirectoryName(SiteDir), true);
         }
     }
 }

@@ -10,13 +10,16 @@ namespace Lanravia.Shop.Tests
     /// </summary>
     public static class TestDb
     {
+        static string last;
+
         public static string Fresh()
         {
+            if (last != null) File.Delete(last);
             var file = Path.Combine(Path.GetTempPath(), "lanravia-test-" + Guid.NewGuid().ToString("N") + ".db");
             DataModel.ConnectionString = "Data Source=" + file;
             DataModel.CreateTables();
             CacheHelper.RemoveStart("");
-            return file;
+            return last = file;
         }
 
         /// <summary>
