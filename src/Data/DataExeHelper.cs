@@ -32,10 +32,6 @@ namespace Lanravia.Data
         /// 生成语句时发现的错误（如字符串超长），执行时整批失败
         /// </summary>
         public string Error { get; set; }
-        /// <summary>
-        /// 插入语句的表名
-        /// </summary>
-        public string InsertTable { get; set; }
     }
 
     /// <summary>

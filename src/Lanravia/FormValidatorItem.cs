@@ -118,16 +118,15 @@ namespace Lanravia
         /// <summary>
         /// 模型中该字段的值（文本）
         /// </summary>
-        public string ValueText(object model)
+        public string ValueText(object model) => Text(model?.GetType().GetProperty(name)?.GetValue(model));
+
+        static string Text(object v)
         {
-            var p = model?.GetType().GetProperty(name);
-            var v = p?.GetValue(model);
             switch (v)
             {
                 case null: return "";
                 case DateTime d: return d == DateTime.MinValue ? "" : d.ToString("yyyy-MM-dd HH:mm:ss");
                 case bool b: return b ? "true" : "false";
-                case decimal m: return m.ToString(CultureInfo.InvariantCulture);
                 default: return Convert.ToString(v, CultureInfo.InvariantCulture);
             }
         }
@@ -154,13 +153,15 @@ namespace Lanravia
         {
             var p = model?.GetType().GetProperty(name);
             var v = p?.GetValue(model);
-            // 数值类型取默认值视为未填写（如未选择的 ID）
-            bool isNumberOrTime = v != null && (v.GetType().IsPrimitive || v is decimal || v is DateTime) && !(v is bool);
-            string text = v == null || (isNumberOrTime && v.Equals(Activator.CreateInstance(v.GetType()))) ? "" : ValueText(model);
+            var full = Text(v);
+            // 数值取默认值视为未填写（如未选择的 ID）
+            bool unset = v != null && (v.GetType().IsPrimitive || v is decimal) && !(v is bool) && v.Equals(Activator.CreateInstance(v.GetType()));
+            string text = unset ? "" : full;
             if (!string.IsNullOrEmpty(requiredMessage) && p?.PropertyType == typeof(string) && string.IsNullOrWhiteSpace(text))
                 return requiredMessage;
-            // 数值规则下 bool 按 1/0 计
-            if (inputValidator != null && !inputValidator.IsValid(v is bool b ? (inputValidator.IsNumber ? (b ? "1" : "0") : text) : v is ValueType && inputValidator.IsNumber ? ValueText(model) : text))
+            // 数值规则按数值校验（bool 按 1/0），其他按文本
+            var input = inputValidator?.IsNumber == true && v is ValueType ? (v is bool b ? (b ? "1" : "0") : full) : text;
+            if (inputValidator != null && !inputValidator.IsValid(input))
                 return inputValidator.error;
             if (regexValidator != null && text.Length > 0 && !regexValidator.IsValid(text))
                 return regexValidator.error;

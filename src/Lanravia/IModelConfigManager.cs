@@ -84,9 +84,7 @@ namespace Lanravia
 
         static TConfig GetModelbyName(string name)
         {
-            var p = Expression.Parameter(typeof(TConfig));
-            var where = Expression.Lambda<Func<TConfig, bool>>(Expression.Equal(Expression.Property(p, "Name"), Expression.Constant(name)), p);
-            return MySystemDataServiceBase<TConfig>.GetAllList(1, where).FirstOrDefault();
+            return MySystemDataServiceBase<TConfig>.GetAllList(1, m => (string)Get(m, "Name") == name).FirstOrDefault();
         }
 
         /// <summary>
@@ -137,22 +135,16 @@ namespace Lanravia
 
         public static TConfig GetModelbyId(long id)
         {
-            var p = Expression.Parameter(typeof(TConfig));
-            var where = Expression.Lambda<Func<TConfig, bool>>(Expression.Equal(Expression.Property(p, "ID"), Expression.Constant(id)), p);
-            return MySystemDataServiceBase<TConfig>.GetAllList(1, where).FirstOrDefault();
+            return MySystemDataServiceBase<TConfig>.GetAllList(1, m => Id(m) == id).FirstOrDefault();
         }
 
-        static IList<TConfig> GetList(List<long> ids) => MySystemDataServiceBase<TConfig>.GetAllList(0).Where(m => ids.Contains(Id(m))).ToList();
+        static IList<TConfig> GetList(List<long> ids) => MySystemDataServiceBase<TConfig>.GetAllList(0, m => ids.Contains(Id(m)));
 
         public static ResultModel DeleteList(List<long> ids, long webId)
         {
             var result = new ResultModel(Command);
-            var list = ids == null ? new List<TConfig>() : GetList(ids);
-            if (list.Count == 0) { result.Set(false, 4000, "请选择要删除的信息！"); return result; }
-            var found = list.Select(Id).ToList();
-            var p = Expression.Parameter(typeof(TConfig));
-            var where = Expression.Lambda<Func<TConfig, bool>>(Expression.Call(Expression.Constant(found), typeof(List<long>).GetMethod("Contains"), Expression.Property(p, "ID")), p);
-            if (MySystemDataServiceBase<TConfig>.DeleteList(where)) result.Set(true, 3004, "操作成功！");
+            if (ids == null || GetList(ids).Count == 0) { result.Set(false, 4000, "请选择要删除的信息！"); return result; }
+            if (MySystemDataServiceBase<TConfig>.DeleteList(m => ids.Contains(Id(m)))) result.Set(true, 3004, "操作成功！");
             else result.Set(false, 3005, "操作失败！");
             return result;
         }

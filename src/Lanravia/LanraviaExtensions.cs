@@ -183,11 +183,6 @@ namespace Lanravia
                     }
                     return false;
                 }
-                if (t == typeof(Guid))
-                {
-                    result = Guid.Parse(value);
-                    return true;
-                }
                 if (t.IsPrimitive || t == typeof(decimal))
                 {
                     result = Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
@@ -210,32 +205,9 @@ namespace Lanravia
         /// </summary>
         public static string GetStringValue<TKey, TValue>(this IDictionary<TKey, TValue> dic, object key, string defaultValue = "")
         {
-            if (dic == null || key == null || !TryConvertKey(key, out TKey k)) return defaultValue;
-            if (!dic.TryGetValue(k, out var value) || value == null) return defaultValue;
+            if (dic == null || key == null || !TryConvert(Convert.ToString(key, CultureInfo.InvariantCulture), typeof(TKey), out var k) || k == null) return defaultValue;
+            if (!dic.TryGetValue((TKey)k, out var value) || value == null) return defaultValue;
             return value.ToString();
-        }
-
-        static bool TryConvertKey<TKey>(object key, out TKey result)
-        {
-            result = default(TKey);
-            if (key is TKey same)
-            {
-                result = same;
-                return true;
-            }
-            var type = Nullable.GetUnderlyingType(typeof(TKey)) ?? typeof(TKey);
-            try
-            {
-                if (type == typeof(string)) result = (TKey)(object)Convert.ToString(key, CultureInfo.InvariantCulture);
-                else if (type.IsEnum) result = (TKey)(key is string s ? System.Enum.Parse(type, s, true) : System.Enum.ToObject(type, key));
-                else result = (TKey)Convert.ChangeType(key, type, CultureInfo.InvariantCulture);
-                return true;
-            }
-            catch (FormatException) { }
-            catch (OverflowException) { }
-            catch (ArgumentException) { }
-            catch (InvalidCastException) { }
-            return false;
         }
 
         /// <summary>

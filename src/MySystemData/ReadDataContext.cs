@@ -73,9 +73,9 @@ namespace Lanravia.MySystemData
             public void Include(IList list, Type type, string path, int level)
             {
                 var parts = path.Split(new[] { '.' }, 2);
-                var nav = DataModel.Table(type).Navigations.FirstOrDefault(n => n.Property.Name == parts[0]);
-                if (nav == null || list.Count == 0) return;
                 var table = DataModel.Table(type);
+                var nav = table.Navigations.FirstOrDefault(n => n.Property.Name == parts[0]);
+                if (nav == null || list.Count == 0) return;
                 IList children;
                 if (nav.IsCollection)
                 {

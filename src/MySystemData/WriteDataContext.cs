@@ -49,7 +49,7 @@ namespace Lanravia.MySystemData
         public DataExeHelper GetInsert<T>(string table, T model, Dictionary<string, bool> columns, string placeholder)
         {
             var info = TableByName(table);
-            var exe = new DataExeHelper { InsertTable = table, Placeholder = placeholder, InsertColumns = new List<KeyValuePair<string, string>>() };
+            var exe = new DataExeHelper { Placeholder = placeholder, InsertColumns = new List<KeyValuePair<string, string>>() };
             int i = 0;
             foreach (var col in columns)
             {
