@@ -26,6 +26,8 @@ namespace Lanravia
         /// </summary>
         public static void RegisterApiRoutes(HttpConfiguration config)
         {
+            //[Serializable] 的 DTO 也按属性名输出 JSON（不输出字段）
+            ((Newtonsoft.Json.Serialization.DefaultContractResolver)config.Formatters.JsonFormatter.SerializerSettings.ContractResolver).IgnoreSerializableAttribute = true;
             config.Routes.MapHttpRoute("WebApi", "api/web/{action}", new { controller = "WebApi" });
             config.Routes.MapHttpRoute("SelectApi", "selectapi/{webId}/{action}", new { controller = "SelectApi" }, new { webId = @"\d+" });
             config.Routes.MapHttpRoute("ManagerApi", "api/{webId}/{controller}/{action}/{webInfoChannelTypeId}",

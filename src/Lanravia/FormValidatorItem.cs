@@ -197,7 +197,7 @@ namespace Lanravia
                 case DoNetControl.Radio:
                     foreach (var o in Options(param))
                         sb.AppendFormat("<label><input type=\"radio\" name=\"{0}\" value=\"{1}\"{2}{3} />{4}</label>", n, WebUtility.HtmlEncode(o.value),
-                            o.value == value ? " checked=\"checked\"" : "", dis, WebUtility.HtmlEncode(o.title));
+                            string.Equals(o.value, value, StringComparison.OrdinalIgnoreCase) ? " checked=\"checked\"" : "", dis, WebUtility.HtmlEncode(o.title));
                     break;
                 case DoNetControl.CheckTable:
                     var selected = (value ?? "").Split(',');

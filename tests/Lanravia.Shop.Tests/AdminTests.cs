@@ -45,7 +45,10 @@ namespace Lanravia.Shop.Tests
         {
             Ok(site.Post(Api + "AfterSalesAdd", ("UserID", 1), ("UserOrderID", 0), ("Title", "Broken zip"), ("Content", "The zip broke")));
             var ticket = MySystemDataServiceBase<AfterSales>.GetAllList(0, t => t.Title == "Broken zip").Single();
-            Ok(site.Post(Api + "AfterSalesReply", ("id", ticket.ID), ("lastId", 0), ("AfterSalesType", "Text"), ("Content", "We send a new one")));
+            var reply = site.Post(Api + "AfterSalesReply", ("id", ticket.ID), ("lastId", 0), ("AfterSalesType", "Text"), ("Content", "We send a new one"));
+            Ok(reply);
+            // 对话记录按属性名输出（页面脚本读 item.Content）
+            Assert.Equal("We send a new one", (string)reply["content"]["record"][0]["Content"]);
             Ok(site.Post(Api + "AfterSalesClose", ("id", ticket.ID), ("lastId", 0)));
             Assert.Equal(AfterSalesStatus.已完成, AfterSalesServices.GetModelbyId(ticket.ID).Status);
             Assert.Equal(2, MySystemDataServiceBase<AfterSalesHistory>.GetCount(h => h.AfterSalesID == ticket.ID));
@@ -81,8 +84,11 @@ namespace Lanravia.Shop.Tests
             var productId = Product("A4-1");
             Ok(site.Post(Api + "ProductSkuAdd", ("ProductId", productId), ("Title", "Blue"), ("Sku", "A4-2"), ("Value", "Blue"), ("Image", "/u/b.jpg"), ("Weight", 1), ("MarketPrice", 2), ("Price", 1.5), ("Stock", 4), ("Status", true)));
             var sku = MySystemDataServiceBase<ProductSku>.GetAllList(0, s => s.Sku == "A4-2").Single();
-            Ok(site.Post(Api + "ProductSkuEdit", ("id", sku.ID), ("Title", "Blue"), ("Sku", "A4-2"), ("Value", "Blue"), ("Image", "/u/b.jpg"), ("Weight", 1), ("MarketPrice", 2), ("Price", 1.5), ("Stock", 40), ("Status", true)));
+            Assert.Contains("value=\"True\" checked=\"checked\"", site.Page("/1/Shop_Manager/ProductSkuEdit?id=" + sku.ID));
+            // 下架
+            Ok(site.Post(Api + "ProductSkuEdit", ("id", sku.ID), ("Title", "Blue"), ("Sku", "A4-2"), ("Value", "Blue"), ("Image", "/u/b.jpg"), ("Weight", 1), ("MarketPrice", 2), ("Price", 1.5), ("Stock", 40), ("Status", false)));
             Assert.Equal(40, ProductSkuServices.GetModelbyId(sku.ID).Stock);
+            Assert.False(ProductSkuServices.GetModelbyId(sku.ID).Status);
         }
 
         [Fact]
@@ -133,6 +139,9 @@ namespace Lanravia.Shop.Tests
             Ok(site.Post(Api + "UserOrderShip", ("id", order.ID), ("ShipChannel", "DHL"), ("ShipNo", "123")));
             Assert.Equal(UserOrderStatus.待收货, UserOrderServices.GetModelbyId(order.ID).Status);
             Assert.Contains("DHL", site.Post(Api + "UserOrderHistoryLogList", ("UserOrderID", order.ID), ("page", 1), ("rp", 20)).ToString());
+            // 日志时间与订单时间同为系统时间
+            var log = MySystemDataServiceBase<UserOrderHistoryLog>.GetAllList(0, l => l.UserOrderID == order.ID).Single();
+            Assert.Equal(order.AddTime, log.AddTime, TimeSpan.FromMinutes(5));
         }
 
         [Fact]
@@ -171,6 +180,12 @@ namespace Lanravia.Shop.Tests
                 SignInStandIn.AdminUserName = "";
                 page.OnActionExecuting(context);
                 Assert.Equal(401, ((HttpStatusCodeResult)context.Result).StatusCode);
+                // 站点上：登录的管理员不存在时页面返回 401（不转到登录页）
+                var admin = PermissionsAdminServices.GetModelbyUserName("admin");
+                admin.UserName = "away";
+                MySystemDataServiceBase<PermissionsAdmin>.WriteContext.UpdateEntity(admin);
+                try { Assert.Equal(HttpStatusCode.Unauthorized, site.Get("/1/Shop_Manager/UserOrderList").StatusCode); }
+                finally { admin.UserName = "admin"; MySystemDataServiceBase<PermissionsAdmin>.WriteContext.UpdateEntity(admin); }
 
                 MySystemDataServiceBase<PermissionsAdmin>.WriteContext.InsertEntity(new PermissionsAdmin { UserName = "clerk", Name = "clerk", PermissionsList = "ProductList_4" });
                 SignInStandIn.AdminUserName = "clerk";

@@ -116,11 +116,16 @@ namespace Lanravia.Shop.Tests
 
             var paid = Checkout(countryId, 26);
             UserOrderManager.Pay(paid.ID, 1, "paypal", "T9", "USD", 26);
+            var mailDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", "Mail");
+            var before = Directory.GetFiles(mailDir, "*.eml");
             Assert.True(UserOrderManager.Refund(paid.ID, 1, "T9", "R-1", 6).success);
             var refunded = UserOrderManager.GetModelbyId(paid.ID);
             Assert.True(refunded.HasReturn);
             Assert.Equal(6, refunded.ReturnPrice);
             Assert.Equal(4004, UserOrderManager.Refund(paid.ID, 1, "T9", "R-1", 6).code);
+            // 退款邮件：模板中的 {Price} 为订单金额
+            var mail = Directory.GetFiles(mailDir, "*.eml").Except(before).Select(File.ReadAllText);
+            Assert.Contains(mail, t => t.Contains("refunded") && t.Contains("order amount " + refunded.Price));
 
             Assert.Equal(5002, UserOrderManager.Dispute(paid.ID, false).code);
             Assert.False(UserOrderManager.GetModelbyId(paid.ID).HasReturn);

@@ -28,7 +28,7 @@ namespace Lanravia.Shop.Tests
         static UserOrder NewOrder(UserOrderStatus status)
         {
             var product = NewProduct("Order item", "SF-" + System.Guid.NewGuid().ToString("N").Substring(0, 8));
-            var order = new UserOrder { UserID = 1, Email = "member@example.com", Status = status, PayTime = TimeHelper.Now.AddHours(1), Price = 19, TotalPrice = 19, CurrencySymbol = "USD", FirstName = "Ann",
+            var order = new UserOrder { UserID = 1, Email = "member@example.com", Status = status, PayTime = TimeHelper.Now.AddHours(1), Price = 19, TotalPrice = 19, CurrencySymbol = "USD", FirstName = "Ann", CountryID = 2, ProvinceID = 36,
                 UserOrderItemList = new List<UserOrderItem> { new UserOrderItem { ProductId = product.ID, ProductTitle = "Order item", Sku = product.ProductSkuList[0].Sku, number = 2, price = 9.5m } } };
             order.ID = UserOrderServices.Insert(order);
             return order;
@@ -70,7 +70,9 @@ namespace Lanravia.Shop.Tests
             Assert.StartsWith("/shop/orderdetail/1/" + order.ID + "?keyText=", url);
             var page = site.Get(url);
             Assert.Equal(HttpStatusCode.OK, page.StatusCode);
-            Assert.Contains("订单号：" + order.ID, page.Content.ReadAsStringAsync().Result);
+            var html = page.Content.ReadAsStringAsync().Result;
+            Assert.Contains("订单号：" + order.ID, html);
+            Assert.Contains("Alaska United States", html);
             Assert.Equal(HttpStatusCode.NotFound, site.Get("/shop/orderdetail/1/" + order.ID + "?keyText=wrong").StatusCode);
         }
 

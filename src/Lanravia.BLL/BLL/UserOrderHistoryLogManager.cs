@@ -56,7 +56,7 @@ namespace Lanravia.BLL
             model.ConfigName = StringHelper.GetLength2(model.ConfigName, 200);
             model.TradeNo = StringHelper.GetLength2(model.TradeNo, 200);
             model.UserName = StringHelper.GetLength2(model.UserName, 200);
-            model.AddTime = DateTime.Now;
+            model.AddTime = TimeHelper.Now;
             model.AddIp = IPUrlHelper.GetIP();
             model.ID = DAL.UserOrderHistoryLogServices.Insert(model);
             if (model.ID > 0)

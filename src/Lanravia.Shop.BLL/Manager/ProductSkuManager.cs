@@ -141,7 +141,7 @@ namespace Lanravia.BLL
                     .SetDefaultValue("")
                     .SetParam(GetStatusDictionary())
                     .SetOnShow("请选择状态", "请选择状态", "请选择状态")
-                    .SetInputValidator(new InputValidator(FormValidType.Int, "1", int.MaxValue.ToString(), "请选择产品")
+                    .SetInputValidator(new InputValidator(FormValidType.StrLengthRange, "1", long.MaxValue.ToString(), "请选择状态")
                     ))
                 ;
         }
