@@ -181,6 +181,13 @@ namespace Lanravia
             model.Content = order;
             model.Title = channel.Title;
 
+            if (seoTitle.IsNullOrWhiteSpace() && seoKeywords.IsNullOrWhiteSpace() && seoDescription.IsNullOrWhiteSpace())
+            {
+                seoTitle = model.channel.SeoTitle;
+                seoKeywords = model.channel.SeoKeywords;
+                seoDescription = model.channel.SeoDescription;
+            }
+
             StringBuilder scriptCss = new StringBuilder();
 
             model.ScriptCss = new HtmlString(scriptCss.ToString());

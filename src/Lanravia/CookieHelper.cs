@@ -5,7 +5,7 @@ using System.Web;
 namespace Lanravia
 {
     /// <summary>
-    /// 读写当前请求/响应的 Cookie（值经 URL 编码）
+    /// 读写当前请求/响应的 Cookie（值默认经 URL 编码）
     /// </summary>
     public static class CookieHelper
     {
@@ -16,7 +16,7 @@ namespace Lanravia
         {
             var context = System.Web.HttpContext.Current;
             if (context == null) return;
-            var cookie = new HttpCookie(name, WebUtility.UrlEncode(value ?? "")) { Expires = expires, HttpOnly = httpOnly, Path = "/" };
+            var cookie = new HttpCookie(name, isEncode ? WebUtility.UrlEncode(value ?? "") : value ?? "") { Expires = expires, HttpOnly = httpOnly, Path = "/" };
             context.Response.Cookies.Set(cookie);
             context.Request.Cookies.Set(new HttpCookie(name, cookie.Value));
         }
@@ -26,7 +26,7 @@ namespace Lanravia
         public static string Get(string name, bool isDecode)
         {
             var cookie = System.Web.HttpContext.Current?.Request.Cookies[name];
-            return cookie == null ? null : WebUtility.UrlDecode(cookie.Value ?? "");
+            return cookie == null ? null : isDecode ? WebUtility.UrlDecode(cookie.Value ?? "") : cookie.Value;
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Configuration;
 using System.Net.Mail;
 
@@ -92,7 +93,8 @@ namespace Lanravia
                     if (smtp != null)
                     {
                         client.DeliveryMethod = smtp.DeliveryMethod;
-                        if (!string.IsNullOrEmpty(smtp.Network?.Host)) { client.Host = smtp.Network.Host; client.Port = smtp.Network.Port; }
+                        if (!string.IsNullOrEmpty(smtp.Network?.Host)) { client.Host = smtp.Network.Host; client.Port = smtp.Network.Port; client.EnableSsl = smtp.Network.EnableSsl; }
+                        if (!string.IsNullOrEmpty(smtp.Network?.UserName)) client.Credentials = new NetworkCredential(smtp.Network.UserName, smtp.Network.Password);
                         if (smtp.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
                         {
                             client.PickupDirectoryLocation = MapPath(smtp.SpecifiedPickupDirectory.PickupDirectoryLocation);

@@ -157,11 +157,15 @@ namespace Lanravia
             // 数值取默认值视为未填写（如未选择的 ID）
             bool unset = v != null && (v.GetType().IsPrimitive || v is decimal) && !(v is bool) && v.Equals(Activator.CreateInstance(v.GetType()));
             string text = unset ? "" : full;
-            if (!string.IsNullOrEmpty(requiredMessage) && p?.PropertyType == typeof(string) && string.IsNullOrWhiteSpace(text))
+            // 必填：文本为空，或选择类控件的数值未选择
+            bool isSelect = control == DoNetControl.Select || control == DoNetControl.Select2 || control == DoNetControl.cascade || control == DoNetControl.ProvinceBox || control == DoNetControl.UserSelectOneAjax;
+            if (!string.IsNullOrEmpty(requiredMessage) && (p?.PropertyType == typeof(string) || unset && isSelect) && string.IsNullOrWhiteSpace(text))
                 return requiredMessage;
+            // 可不填（无必填提示）的文本留空时不做输入校验
+            bool emptyOptional = p?.PropertyType == typeof(string) && text.Length == 0 && string.IsNullOrEmpty(requiredMessage) && inputValidator?.isRequired != true;
             // 数值规则按数值校验（bool 按 1/0），其他按文本
             var input = inputValidator?.IsNumber == true && v is ValueType ? (v is bool b ? (b ? "1" : "0") : full) : text;
-            if (inputValidator != null && !inputValidator.IsValid(input))
+            if (inputValidator != null && !emptyOptional && !inputValidator.IsValid(input))
                 return inputValidator.error;
             if (regexValidator != null && text.Length > 0 && !regexValidator.IsValid(text))
                 return regexValidator.error;

@@ -32,7 +32,9 @@ namespace Lanravia
         {
             var s = Form[key];
             if (s == null) return defaultValue;
-            return s == "1" || s.Equals("on", StringComparison.OrdinalIgnoreCase) || (bool.TryParse(s, out var v) ? v : defaultValue);
+            if (s == "1" || s.Equals("on", StringComparison.OrdinalIgnoreCase)) return true;
+            if (s == "0" || s.Equals("off", StringComparison.OrdinalIgnoreCase)) return false;
+            return bool.TryParse(s, out var v) ? v : defaultValue;
         }
 
         public static T GetEnum<T>(string key, T defaultValue) where T : struct

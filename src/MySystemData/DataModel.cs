@@ -144,11 +144,15 @@ namespace Lanravia.MySystemData
                             info.Columns.Add(c);
                             if (keys.Contains(col.Name)) info.Key = c;
                         }
+                        var indexes = new List<(string Name, int Order, string Column, bool IsUnique)>();
                         foreach (var col in set.ElementType.Properties)
                             if (Annotation(col, "Index") is IndexAnnotation ia)
                                 foreach (var idx in ia.Indexes)
-                                    info.Indexes.Add(string.Format("CREATE {0}INDEX IF NOT EXISTS \"{1}_{2}\" ON \"{1}\" (\"{2}\")",
-                                        idx.IsUnique ? "UNIQUE " : "", info.Name, col.Name));
+                                    indexes.Add((idx.Name ?? col.Name, idx.Order, col.Name, idx.IsUnique));
+                        // 同名索引的各列合为一个索引（按 Order 排列）；单列索引以列名为名，多列索引以索引名为名
+                        foreach (var g in indexes.GroupBy(i => i.Name))
+                            info.Indexes.Add(string.Format("CREATE {0}INDEX IF NOT EXISTS \"{1}_{2}\" ON \"{1}\" ({3})",
+                                g.Any(i => i.IsUnique) ? "UNIQUE " : "", info.Name, g.Count() == 1 ? g.First().Column : g.Key, string.Join(", ", g.OrderBy(i => i.Order).Select(i => "\"" + i.Column + "\""))));
                     }
                     foreach (var nav in ctype.NavigationProperties)
                     {

@@ -122,6 +122,7 @@ namespace Lanravia.MySystemData
                 switch (w.CompareType)
                 {
                     case DataFieldCompareType.Less:
+                        // 可减少：列减去该值后不小于 0（扣减库存的防超卖条件）
                         list.Add("\"" + w.Column + "\" >= " + p);
                         break;
                     default:

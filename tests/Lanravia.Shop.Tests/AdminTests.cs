@@ -58,7 +58,11 @@ namespace Lanravia.Shop.Tests
         [Fact]
         public void A2_Product_AddListStatus()
         {
+            // 非必填字段留空不做长度校验，填写时仍校验
+            if (ProductConfigServices.GetCount(c => c.WebInfoChannelTypeId == 3 && c.Name == "titleSub") == 0)
+                Ok(site.Post(Api + "ProductConfigAdd", ("WebInfoChannelTypeId", 3), ("Title", "副标题"), ("Name", "titleSub"), ("DoNetControl", "Text"), ("Pid", 250), ("IsDisplay", true), ("FormValidType", "None"), ("MinLength", "2"), ("MaxLength", "50"), ("LengthError", "副标题请输入2-50字符")));
             var id = Product("A2-1");
+            Assert.Equal("副标题请输入2-50字符", (string)site.Post(Api + "ProductAdd/3", ("channelId", 3), ("title", "Short"), ("titleSub", "x"), ("sortTime", "2026-01-01 10:00:00"), ("SpecData", "[]"))["showMessage"]);
             Assert.Contains("Shirt A2-1", site.Post(Api + "ProductList/3", ("page", 1), ("rp", 20)).ToString());
             Ok(site.Post(Api + "ProductStatus/3", ("id", id), ("status", false)));
             Assert.False(ProductServices.GetModelbyId(id).Status);
@@ -68,6 +72,14 @@ namespace Lanravia.Shop.Tests
             var spec = "[{\"Keys\":{\"Color\":\"Red\"},\"Sku\":\"A2-2\",\"Stock\":1,\"Status\":true,\"Image\":\"/u/r.jpg\",\"Price\":9.9,\"MarketPrice\":12,\"Weight\":0.5}]";
             Ok(site.Post(Api + "ProductAdd/3", ("channelId", 3), ("title", "Hidden"), ("sortTime", "2026-01-01 10:00:00"), ("Status", false), ("SpecData", spec)));
             Assert.False(MySystemDataServiceBase<Product>.GetAllList(0, m => m.title == "Hidden").Single().Status);
+
+            // 排序下移（move=0）：与下一个交换排序时间
+            var time = new DateTime(2026, 2, 1);
+            var older = ProductServices.Insert(new Product { channelId = 3, title = "Move A2 older", sortTime = time, ProductSkuList = new List<ProductSku>() });
+            var newer = ProductServices.Insert(new Product { channelId = 3, title = "Move A2 newer", sortTime = time.AddDays(1), ProductSkuList = new List<ProductSku>() });
+            Ok(site.Post(Api + "ProductMove/3", ("id", newer), ("move", 0), ("title", "Move A2")));
+            Assert.Equal(time, ProductServices.GetModelbyId(newer).sortTime);
+            Assert.Equal(time.AddDays(1), ProductServices.GetModelbyId(older).sortTime);
         }
 
         [Fact]
@@ -89,6 +101,17 @@ namespace Lanravia.Shop.Tests
             Ok(site.Post(Api + "ProductSkuEdit", ("id", sku.ID), ("Title", "Blue"), ("Sku", "A4-2"), ("Value", "Blue"), ("Image", "/u/b.jpg"), ("Weight", 1), ("MarketPrice", 2), ("Price", 1.5), ("Stock", 40), ("Status", false)));
             Assert.Equal(40, ProductSkuServices.GetModelbyId(sku.ID).Stock);
             Assert.False(ProductSkuServices.GetModelbyId(sku.ID).Status);
+
+            // Sku 图片上传：图片保存到 upload，其他类型的文件不保存
+            JObject Upload(string fileName)
+            {
+                var form = new System.Net.Http.MultipartFormDataContent { { new System.Net.Http.ByteArrayContent(new byte[] { 1, 2, 3 }), "Filedata", fileName } };
+                return JObject.Parse(site.Client.PostAsync(site.BaseUrl + "selectapi/1/Upload", form).Result.Content.ReadAsStringAsync().Result);
+            }
+            var image = Upload("blue.png");
+            Ok(image);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(site.SiteDir, ((string)image["content"]).TrimStart('/'))));
+            Assert.Equal(1001, (int)Upload("notes.aspx")["code"]);
         }
 
         [Fact]

@@ -54,14 +54,16 @@ namespace Lanravia.Shop.Tests
             Assert.Equal(1002, ShopCartManager.Insert(member.ID, product.ID, "R1", 1).code);
         }
 
-        UserOrder Checkout(int country, decimal total)
+        UserOrder Checkout(int country, decimal total, bool guest = false)
         {
-            Assert.Equal(1005, UserOrderManager.VirtualOrder(member.ID, new List<UserVirtualShopCart> { new UserVirtualShopCart { ProductId = product.ID, Sku = "R1", number = 2 } }, "note").code);
+            var user = guest ? null : member;
+            Assert.Equal(1005, UserOrderManager.VirtualOrder(user?.ID ?? 0, new List<UserVirtualShopCart> { new UserVirtualShopCart { ProductId = product.ID, Sku = "R1", number = 2 } }, "note").code);
             var order = UserOrderManager.GetCurrentUserOrder();
             order.CountryID = country; order.FirstName = "Ann"; order.LastName = "Lee"; order.City = "Paris"; order.ZipCode = "75001";
             order.StreetAddress = "1 rue"; order.PhoneCode = "+33"; order.Phone = "123456";
             order.TotalPrice = total;
-            var r = UserOrderManager.Creat(member, order);
+            if (guest) order.Email = "guest@example.com";
+            var r = UserOrderManager.Creat(user, order);
             return r.success ? (UserOrder)r.content : new UserOrder { CloseReason = r.code + ":" + r.showMessage };
         }
 
@@ -103,6 +105,31 @@ namespace Lanravia.Shop.Tests
             rating.SellerServiceRate = 6; rating.LogisticsRate = 5;
             rating.UserOrderItemList.ForEach(i => { i.ProductRate = 5; i.RateComment = "good"; });
             Assert.Equal(12001, UserOrderManager.RatedOrder(rating, member, "").code);
+        }
+
+        [Fact]
+        public void GuestOrder_ShopperActionsNeedItsKeyText()
+        {
+            // 访客订单（UserID 为 0）：取消、确认收货、评价都凭订单的 keyText
+            var order = Checkout(countryId, 26, true);
+            Assert.Equal(0, order.UserID);
+            var url = UserConfigHelper.OrderDetailUrl(order.ID, order.Email);
+            var key = url.Substring(url.IndexOf("keyText=") + 8);
+            Assert.Equal(6010, UserOrderManager.Closed(order.ID, "", null, "").code);
+            Assert.Equal(6010, UserOrderManager.Closed(order.ID, "", member, "").code);
+            Assert.Equal(UserOrderStatus.待支付, UserOrderManager.GetModelbyId(order.ID).Status);
+
+            UserOrderManager.Pay(order.ID, 1, "paypal", "G1", "USD", 26);
+            UserOrderManager.Ship(order.ID, "DHL", "1", new PermissionsAdmin { ID = 1, UserName = "admin" });
+            Assert.Equal(10010, UserOrderManager.Received(order.ID, null, "").code);
+            Assert.True(UserOrderManager.Received(order.ID, null, key).success);
+
+            var rating = UserOrderManager.GetModelbyId(order.ID);
+            rating.UserOrderItemList = UserOrderItemManager.GetListbyOrderId(order.ID).ToList();
+            rating.SellerServiceRate = 5; rating.LogisticsRate = 5;
+            rating.UserOrderItemList.ForEach(i => { i.ProductRate = 5; i.RateComment = "good"; });
+            Assert.Equal(12006, UserOrderManager.RatedOrder(rating, null, "wrong").code);
+            Assert.Equal(12010, UserOrderManager.RatedOrder(rating, null, key).code);
         }
 
         [Fact]

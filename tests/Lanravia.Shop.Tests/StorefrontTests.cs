@@ -18,9 +18,9 @@ namespace Lanravia.Shop.Tests
 
         public StorefrontTests(SiteFixture site) { this.site = site; site.UseSiteDatabase(); }
 
-        static Product NewProduct(string title, string sku)
+        static Product NewProduct(string title, string sku, System.DateTime? sortTime = null, bool isTop = false)
         {
-            var p = new Product { channelId = 3, title = title, sortTime = TimeHelper.Now, ProductSkuList = new List<ProductSku> { new ProductSku { Sku = sku, Value = "Red", Title = title + " Red", Price = 9.5m, Stock = 7 } } };
+            var p = new Product { channelId = 3, title = title, sortTime = sortTime ?? TimeHelper.Now, isTop = isTop, ProductSkuList = new List<ProductSku> { new ProductSku { Sku = sku, Value = "Red", Title = title + " Red", Price = 9.5m, Stock = 7 } } };
             p.ID = ProductServices.Insert(p);
             return p;
         }
@@ -37,10 +37,15 @@ namespace Lanravia.Shop.Tests
         [Fact]
         public void ProductDetail_ShowsTitleSkusAndNotFound()
         {
-            var p = NewProduct("Storefront shirt", "SF-1");
+            // 上一个：排序时间紧挨着的商品（不是更早的置顶商品）
+            var time = TimeHelper.Now.AddYears(1);
+            NewProduct("Pinned shirt", "SF-3", time, true);
+            NewProduct("Previous shirt", "SF-4", time.AddDays(1));
+            var p = NewProduct("Storefront shirt", "SF-1", time.AddDays(2));
             var page = site.Page("/shop/productdetail/3/" + p.ID + "?keyText=SF-1");
             Assert.Contains("Storefront shirt", page);
             Assert.Contains("SF-1", page);
+            Assert.Contains("上一个：Previous shirt", page);
             Assert.Equal(HttpStatusCode.NotFound, site.Get("/shop/productdetail/3/999999").StatusCode);
         }
 
@@ -59,7 +64,7 @@ namespace Lanravia.Shop.Tests
             var cart = new List<ShopCart> { new ShopCart { ID = 5, ProductId = p.ID, Sku = "SF-2", Number = 3, ProductTitle = "Cookie shirt", Value = "Red", Price = 9.5m } };
             var page = site.Get("/shop/order/1", "UserShop=" + WebUtility.UrlEncode(JsonHelper.ToJsonString(cart))).Content.ReadAsStringAsync().Result;
             Assert.Contains("Cookie shirt", page);
-            Assert.Contains("SF-2", page);
+            Assert.Contains("<a href=\"/shop/productdetail/3/" + p.ID + "?keyText=SF-2\">", page);
         }
 
         [Fact]

@@ -1172,7 +1172,7 @@ namespace Lanravia.BLL
                 goto complete;
             }
             //检测是否属于这个用户
-            if (model.UserID > 0 && model.UserID != user?.ID && !UserConfigHelper.CheckOrderDetail(model.ID, model.Email, keyText))
+            if ((model.UserID <= 0 || model.UserID != user?.ID) && !UserConfigHelper.CheckOrderDetail(model.ID, model.Email, keyText))
             {
                 rs.Set(false, 6010, "这不是您的订单，您无权进行该操作！");
                 goto complete;
@@ -1551,7 +1551,7 @@ namespace Lanravia.BLL
                 goto complete;
             }
             //检测是否属于这个用户
-            if (model.UserID > 0 && model.UserID != user?.ID && !UserConfigHelper.CheckOrderDetail(model.ID, model.Email, keyText))
+            if ((model.UserID <= 0 || model.UserID != user?.ID) && !UserConfigHelper.CheckOrderDetail(model.ID, model.Email, keyText))
             {
                 rs.Set(false, 10010, "这不是您的订单，您无权进行该操作！");
                 goto complete;
@@ -1618,7 +1618,7 @@ namespace Lanravia.BLL
             }
             if (!model.IsPay)
             {
-                rs.Set(true, 40002, "该订单还没有支付成功！");
+                rs.Set(false, 40002, "该订单还没有支付成功！");
                 goto complete;
             }
             if (refundPrice <= 0)
@@ -1653,7 +1653,7 @@ namespace Lanravia.BLL
             var list = UserOrderHistoryLogManager.GetAllList(1, m => m.UserOrderID == userOrderId && m.UserAction == Enum.UserOrderHistoryAction.支付成功 && m.TradeNo == tradeNo);
             if (list == null || list.Count == 0)
             {
-                rs.Set(true, 40004, "该支付交易号并非当前订单支付！");
+                rs.Set(false, 40004, "该支付交易号并非当前订单支付！");
                 goto complete;
             }
             //非本订单的交易单号
@@ -1750,7 +1750,7 @@ namespace Lanravia.BLL
                 goto complete;
             }
             var imgList = string.Join(",", userOrder.UserOrderItemList.Select(x => x.RateImages ?? "")).Split(',').Where(x => !string.IsNullOrWhiteSpace(x)).Distinct();
-            var fileList = imgList.Count() == 0 ? null : UserFilesManager.GetAllList(0, m => m.UserID == user.ID && imgList.Contains(m.FilePath));
+            var fileList = imgList.Count() == 0 ? null : UserFilesManager.GetAllList(0, m => user != null && m.UserID == user.ID && imgList.Contains(m.FilePath));
             if (imgList.Count() > 0 && fileList?.Count < imgList.Count())
             {
                 rs.Set(false, 12016, "您提交的产品评价图片非法，请重新上传!");
@@ -1764,7 +1764,7 @@ namespace Lanravia.BLL
                 goto complete;
             }
             //检测是否属于这个用户
-            if (model.UserID > 0 && model.UserID != user?.ID && !UserConfigHelper.CheckOrderDetail(model.ID, model.Email, keyText))
+            if ((model.UserID <= 0 || model.UserID != user?.ID) && !UserConfigHelper.CheckOrderDetail(model.ID, model.Email, keyText))
             {
                 rs.Set(false, 12006, "这不是您的订单，您无权进行该操作！");
                 goto complete;

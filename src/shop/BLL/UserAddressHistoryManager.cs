@@ -100,7 +100,7 @@ namespace Lanravia.BLL
                 }
             }
             p.AddGridSearch(new GridSearch(DoNetControl.UserSelectOneAjax, false, "UserID", "请选择用户", "", 0, typeof(UserSelectOneAjaxController).FullName, ""))
-            .AddGridSearch(new GridSearch(DoNetControl.UserSelectOneAjax, true, "IsEdit", "请选择状态", "", 0, GetStatus(), ""))
+            .AddGridSearch(new GridSearch(DoNetControl.Select, true, "IsEdit", "请选择状态", "", 0, GetStatus(), ""))
             .AddGridSearch(new GridSearch(DoNetControl.Data, true, "MinTime", "添加时间", "", 100, "", ""))
             .AddGridSearch(new GridSearch(DoNetControl.Data, true, "MaxTime", "添加时间", "", 100, "", ""));
             return p;

@@ -571,7 +571,7 @@ namespace Lanravia
                     {
                         parentId = parentIdModel.ID;
                     }
-                    long pid = TimeHelper.Now.Year + TimeHelper.Now.Month * 1000000 + TimeHelper.Now.Day * 10000 + TimeHelper.Now.Hour * 100 + TimeHelper.Now.Minute;
+                    long pid = TimeHelper.Now.Year * 100000000L + TimeHelper.Now.Month * 1000000 + TimeHelper.Now.Day * 10000 + TimeHelper.Now.Hour * 100 + TimeHelper.Now.Minute;
 
                     list.AddRange(new List<Lanravia.Models.PermissionsMenu>() {
                         new Lanravia.Models.PermissionsMenu() { ParentId = parentId, LeftId = 190, RightId = 191, Title = title+"管理", IconCode = "", Url = "shop_manager/productlist/" + webCtID, CheckKey = "productlist_" + webCtID, IsOpenNew = false, Leveled = 2, PId = pid , Count = 0, Status = true, IsDisplay = true, IsVerify = true, AddTime = dtNow, AddIp = ip, LastTime = dtNow, LastIp = ip, WebInfoId = li.ID, PermissionsList = "" },

@@ -797,7 +797,7 @@ namespace Lanravia.BLL
         /// </summary>
         public static Product GetPrevModel(long channelId, long Id, DateTime sortTime)
         {
-            var list = GetAllList(1, li => li.channelId == channelId && li.Status == true && li.ID != Id && (li.sortTime < sortTime || (li.sortTime == sortTime && li.ID < Id)), new Dictionary<Expression<Func<Product, object>>, bool> { { model => model.isTop, true }, { model => model.sortTime, true }, { model => model.ID, true } });
+            var list = GetAllList(1, li => li.channelId == channelId && li.Status == true && li.ID != Id && (li.sortTime < sortTime || (li.sortTime == sortTime && li.ID < Id)), new Dictionary<Expression<Func<Product, object>>, bool> { { model => model.sortTime, true }, { model => model.ID, true } });
             if (list != null && list.Count > 0)
             {
                 return list[0];
@@ -809,7 +809,7 @@ namespace Lanravia.BLL
         /// </summary>
         public static Product GetNextModel(long channelId, long Id, DateTime sortTime)
         {
-            var list = GetAllList(0, li => li.channelId == channelId && li.Status == true && li.ID != Id && (li.sortTime > sortTime || (li.sortTime == sortTime && li.ID > Id)), new Dictionary<Expression<Func<Product, object>>, bool> { { model => model.isTop, true }, { model => model.sortTime, true }, { model => model.ID, true } });
+            var list = GetAllList(0, li => li.channelId == channelId && li.Status == true && li.ID != Id && (li.sortTime > sortTime || (li.sortTime == sortTime && li.ID > Id)), new Dictionary<Expression<Func<Product, object>>, bool> { { model => model.sortTime, true }, { model => model.ID, true } });
             if (list != null && list.Count > 0)
             {
                 return list[list.Count - 1];
@@ -826,7 +826,7 @@ namespace Lanravia.BLL
             {
                 return null;
             }
-            var list = GetAllList(1, li => li.channelId == model.channelId && li.Status == true && li.ID != model.ID && (li.sortTime < model.sortTime || (li.sortTime == model.sortTime && li.ID < model.ID)), new Dictionary<Expression<Func<Product, object>>, bool> { { m => m.isTop, true }, { m => m.sortTime, true }, { m => m.ID, true } });
+            var list = GetAllList(1, li => li.channelId == model.channelId && li.Status == true && li.ID != model.ID && (li.sortTime < model.sortTime || (li.sortTime == model.sortTime && li.ID < model.ID)), new Dictionary<Expression<Func<Product, object>>, bool> { { m => m.sortTime, true }, { m => m.ID, true } });
             if (list != null && list.Count > 0)
             {
                 return list[0];
@@ -842,7 +842,7 @@ namespace Lanravia.BLL
             {
                 return null;
             }
-            var list = GetAllList(0, li => li.channelId == model.channelId && li.Status == true && li.ID != model.ID && (li.sortTime > model.sortTime || (li.sortTime == model.sortTime && li.ID > model.ID)), new Dictionary<Expression<Func<Product, object>>, bool> { { m => m.isTop, true }, { m => m.sortTime, true }, { m => m.ID, true } });
+            var list = GetAllList(0, li => li.channelId == model.channelId && li.Status == true && li.ID != model.ID && (li.sortTime > model.sortTime || (li.sortTime == model.sortTime && li.ID > model.ID)), new Dictionary<Expression<Func<Product, object>>, bool> { { m => m.sortTime, true }, { m => m.ID, true } });
             if (list != null && list.Count > 0)
             {
                 return list[list.Count - 1];
@@ -860,7 +860,7 @@ namespace Lanravia.BLL
                 return null;
             }
             var typeId = model.Channel.WebInfoChannelTypeId;
-            var list = GetAllList(1, li => li.Channel.WebInfoChannelTypeId == typeId && li.Status == true && li.ID != model.ID && (li.sortTime < model.sortTime || (li.sortTime == model.sortTime && li.ID < model.ID)), new Dictionary<Expression<Func<Product, object>>, bool> { { m => m.isTop, true }, { m => m.sortTime, true }, { m => m.ID, true } });
+            var list = GetAllList(1, li => li.Channel.WebInfoChannelTypeId == typeId && li.Status == true && li.ID != model.ID && (li.sortTime < model.sortTime || (li.sortTime == model.sortTime && li.ID < model.ID)), new Dictionary<Expression<Func<Product, object>>, bool> { { m => m.sortTime, true }, { m => m.ID, true } });
             if (list != null && list.Count > 0)
             {
                 return list[0];
@@ -877,7 +877,7 @@ namespace Lanravia.BLL
                 return null;
             }
             var typeId = model.Channel.WebInfoChannelTypeId;
-            var list = GetAllList(0, li => li.Channel.WebInfoChannelTypeId == typeId && li.Status == true && li.ID != model.ID && (li.sortTime > model.sortTime || (li.sortTime == model.sortTime && li.ID > model.ID)), new Dictionary<Expression<Func<Product, object>>, bool> { { m => m.isTop, true }, { m => m.sortTime, true }, { m => m.ID, true } });
+            var list = GetAllList(0, li => li.Channel.WebInfoChannelTypeId == typeId && li.Status == true && li.ID != model.ID && (li.sortTime > model.sortTime || (li.sortTime == model.sortTime && li.ID > model.ID)), new Dictionary<Expression<Func<Product, object>>, bool> { { m => m.sortTime, true }, { m => m.ID, true } });
             if (list != null && list.Count > 0)
             {
                 return list[list.Count - 1];

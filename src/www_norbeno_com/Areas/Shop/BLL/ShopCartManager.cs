@@ -400,7 +400,7 @@ namespace Lanravia.BLL
         public static ResultModel DeleteList(long userId, long id, long productId, string sku)
         {
             ResultModel result = new ResultModel(Command, 0);
-            if (id <= 0)
+            if (id <= 0 && (productId <= 0 || string.IsNullOrEmpty(sku)))
             {
                 result.Set(true, 4004, "操作成功！", null);
                 return result;
@@ -549,8 +549,8 @@ namespace Lanravia.BLL
                     if (pro.lastTime > li.AddTime)
                     {
                         li.ProductTitle = pro.title;
-                        li.ProductUrl = pro.Channel.ChildUrl.Replace("{channelId}", (pro.channelId.ToString() ?? "")).Replace("{articleId}", li.ProductId.ToString() ?? "");
                     }
+                    li.ProductUrl = pro.Channel.ChildUrl.Replace("{channelId}", (pro.channelId.ToString() ?? "")).Replace("{articleId}", li.ProductId.ToString() ?? "");
                     if (!pro.Status)
                         li.Status = ShopCartStatus.Off;
                 }
