@@ -14,7 +14,7 @@ using Xunit;
 namespace Lanravia.Shop.Tests
 {
     /// <summary>
-    /// 后台任务 A1–A12：经真实站点的页面与接口，检查数据库中留下的结果
+    /// 后台任务：经真实站点的页面与接口，检查数据库中留下的结果
     /// </summary>
     [Collection("site")]
     public class AdminTests
@@ -41,7 +41,7 @@ namespace Lanravia.Shop.Tests
         }
 
         [Fact]
-        public void A1_AfterSales_AddReplyCloseView()
+        public void AfterSales_AddReplyCloseView()
         {
             Ok(site.Post(Api + "AfterSalesAdd", ("UserID", 1), ("UserOrderID", 0), ("Title", "Broken zip"), ("Content", "The zip broke")));
             var ticket = MySystemDataServiceBase<AfterSales>.GetAllList(0, t => t.Title == "Broken zip").Single();
@@ -56,34 +56,34 @@ namespace Lanravia.Shop.Tests
         }
 
         [Fact]
-        public void A2_Product_AddListStatus()
+        public void Product_AddListStatus()
         {
             // 非必填字段留空不做长度校验，填写时仍校验
             if (ProductConfigServices.GetCount(c => c.WebInfoChannelTypeId == 3 && c.Name == "titleSub") == 0)
                 Ok(site.Post(Api + "ProductConfigAdd", ("WebInfoChannelTypeId", 3), ("Title", "副标题"), ("Name", "titleSub"), ("DoNetControl", "Text"), ("Pid", 250), ("IsDisplay", true), ("FormValidType", "None"), ("MinLength", "2"), ("MaxLength", "50"), ("LengthError", "副标题请输入2-50字符")));
-            var id = Product("A2-1");
+            var id = Product("PR-1");
             Assert.Equal("副标题请输入2-50字符", (string)site.Post(Api + "ProductAdd/3", ("channelId", 3), ("title", "Short"), ("titleSub", "x"), ("sortTime", "2026-01-01 10:00:00"), ("SpecData", "[]"))["showMessage"]);
-            Assert.Contains("Shirt A2-1", site.Post(Api + "ProductList/3", ("page", 1), ("rp", 20)).ToString());
+            Assert.Contains("Shirt PR-1", site.Post(Api + "ProductList/3", ("page", 1), ("rp", 20)).ToString());
             Ok(site.Post(Api + "ProductStatus/3", ("id", id), ("status", false)));
             Assert.False(ProductServices.GetModelbyId(id).Status);
             Assert.Equal(HttpStatusCode.OK, site.Get("/1/Shop_Manager/ProductEdit/3?id=" + id).StatusCode);
 
             // 默认字段中的“状态”绑定商品的 Status
-            var spec = "[{\"Keys\":{\"Color\":\"Red\"},\"Sku\":\"A2-2\",\"Stock\":1,\"Status\":true,\"Image\":\"/u/r.jpg\",\"Price\":9.9,\"MarketPrice\":12,\"Weight\":0.5}]";
+            var spec = "[{\"Keys\":{\"Color\":\"Red\"},\"Sku\":\"PR-2\",\"Stock\":1,\"Status\":true,\"Image\":\"/u/r.jpg\",\"Price\":9.9,\"MarketPrice\":12,\"Weight\":0.5}]";
             Ok(site.Post(Api + "ProductAdd/3", ("channelId", 3), ("title", "Hidden"), ("sortTime", "2026-01-01 10:00:00"), ("Status", false), ("SpecData", spec)));
             Assert.False(MySystemDataServiceBase<Product>.GetAllList(0, m => m.title == "Hidden").Single().Status);
 
             // 排序下移（move=0）：与下一个交换排序时间
             var time = new DateTime(2026, 2, 1);
-            var older = ProductServices.Insert(new Product { channelId = 3, title = "Move A2 older", sortTime = time, ProductSkuList = new List<ProductSku>() });
-            var newer = ProductServices.Insert(new Product { channelId = 3, title = "Move A2 newer", sortTime = time.AddDays(1), ProductSkuList = new List<ProductSku>() });
-            Ok(site.Post(Api + "ProductMove/3", ("id", newer), ("move", 0), ("title", "Move A2")));
+            var older = ProductServices.Insert(new Product { channelId = 3, title = "Move older", sortTime = time, ProductSkuList = new List<ProductSku>() });
+            var newer = ProductServices.Insert(new Product { channelId = 3, title = "Move newer", sortTime = time.AddDays(1), ProductSkuList = new List<ProductSku>() });
+            Ok(site.Post(Api + "ProductMove/3", ("id", newer), ("move", 0), ("title", "Move")));
             Assert.Equal(time, ProductServices.GetModelbyId(newer).sortTime);
             Assert.Equal(time.AddDays(1), ProductServices.GetModelbyId(older).sortTime);
         }
 
         [Fact]
-        public void A3_ProductConfig_Add()
+        public void ProductConfig_Add()
         {
             Ok(site.Post(Api + "ProductConfigAdd", ("WebInfoChannelTypeId", 3), ("Title", "包装"), ("Name", "packing"), ("DoNetControl", "TextArea"), ("Pid", 1400), ("FormValidType", "None"), ("MinLength", "0"), ("MaxLength", "500")));
             Assert.Equal(1, ProductConfigServices.GetCount(c => c.WebInfoChannelTypeId == 3 && c.Name == "packing"));
@@ -91,14 +91,14 @@ namespace Lanravia.Shop.Tests
         }
 
         [Fact]
-        public void A4_ProductSku_AddEditStock()
+        public void ProductSku_AddEditStock()
         {
-            var productId = Product("A4-1");
-            Ok(site.Post(Api + "ProductSkuAdd", ("ProductId", productId), ("Title", "Blue"), ("Sku", "A4-2"), ("Value", "Blue"), ("Image", "/u/b.jpg"), ("Weight", 1), ("MarketPrice", 2), ("Price", 1.5), ("Stock", 4), ("Status", true)));
-            var sku = MySystemDataServiceBase<ProductSku>.GetAllList(0, s => s.Sku == "A4-2").Single();
+            var productId = Product("SK-1");
+            Ok(site.Post(Api + "ProductSkuAdd", ("ProductId", productId), ("Title", "Blue"), ("Sku", "SK-2"), ("Value", "Blue"), ("Image", "/u/b.jpg"), ("Weight", 1), ("MarketPrice", 2), ("Price", 1.5), ("Stock", 4), ("Status", true)));
+            var sku = MySystemDataServiceBase<ProductSku>.GetAllList(0, s => s.Sku == "SK-2").Single();
             Assert.Contains("value=\"True\" checked=\"checked\"", site.Page("/1/Shop_Manager/ProductSkuEdit?id=" + sku.ID));
             // 下架
-            Ok(site.Post(Api + "ProductSkuEdit", ("id", sku.ID), ("Title", "Blue"), ("Sku", "A4-2"), ("Value", "Blue"), ("Image", "/u/b.jpg"), ("Weight", 1), ("MarketPrice", 2), ("Price", 1.5), ("Stock", 40), ("Status", false)));
+            Ok(site.Post(Api + "ProductSkuEdit", ("id", sku.ID), ("Title", "Blue"), ("Sku", "SK-2"), ("Value", "Blue"), ("Image", "/u/b.jpg"), ("Weight", 1), ("MarketPrice", 2), ("Price", 1.5), ("Stock", 40), ("Status", false)));
             Assert.Equal(40, ProductSkuServices.GetModelbyId(sku.ID).Stock);
             Assert.False(ProductSkuServices.GetModelbyId(sku.ID).Status);
 
@@ -115,18 +115,18 @@ namespace Lanravia.Shop.Tests
         }
 
         [Fact]
-        public void A5_ShopCart_ListDelete()
+        public void ShopCart_ListDelete()
         {
-            var productId = Product("A5-1");
-            var cart = new ShopCart { UserId = 1, ProductId = productId, Sku = "A5-1", Number = 2, Title = "cart-a5" };
+            var productId = Product("CA-1");
+            var cart = new ShopCart { UserId = 1, ProductId = productId, Sku = "CA-1", Number = 2, Title = "cart-line" };
             ShopCartServices.Insert(cart);
-            Assert.Contains("cart-a5", site.Post(Api + "ShopCartList", ("page", 1), ("rp", 20)).ToString());
+            Assert.Contains("cart-line", site.Post(Api + "ShopCartList", ("page", 1), ("rp", 20)).ToString());
             Ok(site.Post(Api + "ShopCartDelete", ("id", cart.ID)));
             Assert.Null(ShopCartServices.GetModelbyId(cart.ID));
         }
 
         [Fact]
-        public void A6_ShopConfig_SaveAndReadBack()
+        public void ShopConfig_SaveAndReadBack()
         {
             Ok(site.Post("/api/1/shop_apimanager/ShopConfig", ("CurrencySymbol", "USD"), ("MaxShopNumber", 12), ("MaxAddress", 3), ("AutoClose", 30), ("AutoReceiptDay", 7), ("IsLoginBuy", false)));
             Assert.Equal(12, MySystemDataServiceBase<ShopConfig>.GetAllList(1)[0].MaxShopNumber);
@@ -135,7 +135,7 @@ namespace Lanravia.Shop.Tests
         }
 
         [Fact]
-        public void A7_UserAddress_AddEdit()
+        public void UserAddress_AddEdit()
         {
             Ok(site.Post(Api + "UserAddressAdd", ("UserID", 1), ("AsName", "a7"), ("FirstName", "Ann"), ("LastName", "Lee"), ("PhoneCode", "+33"), ("Phone", "12"), ("CountryID", 3), ("City", "Paris"), ("StreetAddress", "1 rue"), ("ZipCode", "75001"), ("IsDefault", true)));
             var address = MySystemDataServiceBase<UserAddress>.GetAllList(0, a => a.AsName == "a7").Single();
@@ -145,7 +145,7 @@ namespace Lanravia.Shop.Tests
         }
 
         [Fact]
-        public void A8_UserAddressHistory_ListDelete()
+        public void UserAddressHistory_ListDelete()
         {
             var id = UserAddressHistoryServices.Insert(new UserAddressHistory { UserID = 1, AsName = "history-a8", CountryID = 3 });
             Assert.Contains("history-a8", site.Post(Api + "UserAddressHistoryList", ("page", 1), ("rp", 20)).ToString());
@@ -154,7 +154,7 @@ namespace Lanravia.Shop.Tests
         }
 
         [Fact]
-        public void A9_Order_ShipWithHistory()
+        public void Order_ShipWithHistory()
         {
             var order = new UserOrder { UserID = 1, Email = "member@example.com", Status = UserOrderStatus.待发货, CountryID = 3, Price = 10, TotalPrice = 10, UserOrderItemList = new List<UserOrderItem>() };
             order.ID = UserOrderServices.Insert(order);
@@ -168,7 +168,7 @@ namespace Lanravia.Shop.Tests
         }
 
         [Fact]
-        public void A10_ShipAreaTemplate_AddList()
+        public void ShipAreaTemplate_AddList()
         {
             Ok(site.Post(Api + "ShipAreaTemplateAdd", ("Title", "area-a10"), ("Area", "C_3"), ("FirstEstimate", 1), ("FirstPrice", 5), ("AddEstimate", 1), ("AddPrice", 2), ("sortTime", "2026-01-01 10:00:00"), ("Status", true)));
             Assert.Equal("C_3", MySystemDataServiceBase<ShipAreaTemplate>.GetAllList(0, a => a.Title == "area-a10").Single().Area);
@@ -176,14 +176,14 @@ namespace Lanravia.Shop.Tests
         }
 
         [Fact]
-        public void A11_ShipTemplate_Save()
+        public void ShipTemplate_Save()
         {
             Ok(site.Post("/api/1/shop_apimanager/ShipTemplate", ("Title", "global"), ("ShipTemplateType", "Weight"), ("NoShipPriceType", "Ship"), ("FirstEstimate", 1), ("FirstPrice", 5), ("AddEstimate", 1), ("AddPrice", 2)));
             Assert.Equal(ShipTemplateType.Weight, MySystemDataServiceBase<ShipTemplate>.GetAllList(1)[0].ShipTemplateType);
         }
 
         [Fact]
-        public void A12_UserAddressConfig_AddCopy()
+        public void UserAddressConfig_AddCopy()
         {
             Ok(site.Post("/api/1/UserAddressConfig_ApiManager/UserAddressConfigAdd", ("Title", "城市"), ("Name", "City"), ("DoNetControl", "Text"), ("Pid", 1), ("FormValidType", "None")));
             var row = MySystemDataServiceBase<UserAddressConfig>.GetAllList(0, c => c.Name == "City").Single();
