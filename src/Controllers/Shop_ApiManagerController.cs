@@ -31,17 +31,17 @@ namespace Lanravia.Controllers
             if (pageSize < 1 || pageSize > 2000) pageSize = 20;
             long pageCount = 0;
 
-            Expression<Func<AfterSales, bool>> conditionA = MyExtensions.True<AfterSales>();
-            if (model.UserID > 0) conditionA = conditionA.And(li => li.UserID == model.UserID);
+            Expression<Func<AfterSales, bool>> condition = MyExtensions.True<AfterSales>();
+            if (model.UserID > 0) condition = condition.And(li => li.UserID == model.UserID);
 
 
-            if (model.Status != null) conditionA = conditionA.And(li => li.Status == model.Status);
-            if (model.MinTime != null) conditionA = conditionA.And(li => li.AddTime >= model.MinTime);
-            if (model.MaxTime != null) conditionA = conditionA.And(li => li.AddTime <= model.MaxTime);
-            IList<AfterSales> listA = AfterSalesManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<AfterSales, object>>, bool>() {
+            if (model.Status != null) condition = condition.And(li => li.Status == model.Status);
+            if (model.MinTime != null) condition = condition.And(li => li.AddTime >= model.MinTime);
+            if (model.MaxTime != null) condition = condition.And(li => li.AddTime <= model.MaxTime);
+            IList<AfterSales> list = AfterSalesManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<AfterSales, object>>, bool>() {
                 { m=>m.LastTime,true},{ m=>m.ID,true}
-            }, conditionA);
-            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(AfterSalesManager.GetGrid(webId), pageIndex, pageCount, listA), false);
+            }, condition);
+            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(AfterSalesManager.GetGrid(webId), pageIndex, pageCount, list), false);
             return resultModel.SetCurrentPostLang();
         }
         /// <summary>
@@ -143,27 +143,27 @@ namespace Lanravia.Controllers
             if (resultModel.success)
             {
                 PermissionsLogManager.Insert(PermissionsLogType.AfterSalesLogType.AfterSalesList, principal.UserModel.ID, principal.UserModel.UserName, principal.UserModel.Name, "成功" + logTitle);
-                AfterSales history = resultModel.content as AfterSales;
-                var User = MemberUsersManager.GetModelbyId(history.UserID);
+                AfterSales afterSales = resultModel.content as AfterSales;
+                var member = MemberUsersManager.GetModelbyId(afterSales.UserID);
                 var adminList = new Dictionary<long, PermissionsAdmin>();
                 resultModel.content = new
                 {
-                    history = new Lanravia.DTO.AfterSales(history),
+                    history = new Lanravia.DTO.AfterSales(afterSales),
                     record = AfterSalesHistoryManager.GetAllList(0, m => m.AfterSalesID == id && m.ID > lastId, m => m.ID)?.Select((li) =>
                     {
                         var item = new Lanravia.DTO.AfterSalesHistory(li);
                         if (li.SendFrom == SendFrom.用户)
                         {
-                            if (li.UserAdminID != history.UserID)
+                            if (li.UserAdminID != afterSales.UserID)
                             {
                                 item.ErrorTips = "当前信息提交人与工单提交人不一致";
                                 item.Name = "本信息用户ID:" + li.UserAdminID.ToString();
                             }
                             else
                             {
-                                item.Name = User == null ? "" : User.Email;
+                                item.Name = member == null ? "" : member.Email;
                             }
-                            item.Avatar = User == null ? "/scripts/images/avatar.png" : User.GetAvatar();
+                            item.Avatar = member == null ? "/scripts/images/avatar.png" : member.GetAvatar();
                         }
                         else if (li.SendFrom == SendFrom.管理员)
                         {
@@ -211,27 +211,27 @@ namespace Lanravia.Controllers
             if (resultModel.success)
             {
                 PermissionsLogManager.Insert(PermissionsLogType.AfterSalesLogType.AfterSalesList, principal.UserModel.ID, principal.UserModel.UserName, principal.UserModel.Name, "成功" + logTitle);
-                AfterSales history = resultModel.content as AfterSales;
-                var User = MemberUsersManager.GetModelbyId(history.UserID);
+                AfterSales afterSales = resultModel.content as AfterSales;
+                var member = MemberUsersManager.GetModelbyId(afterSales.UserID);
                 var adminList = new Dictionary<long, PermissionsAdmin>();
                 resultModel.content = new
                 {
-                    history = new Lanravia.DTO.AfterSales(history),
+                    history = new Lanravia.DTO.AfterSales(afterSales),
                     record = AfterSalesHistoryManager.GetAllList(0, m => m.AfterSalesID == id && m.ID > lastId, m => m.ID)?.Select((li) =>
                     {
                         var item = new Lanravia.DTO.AfterSalesHistory(li);
                         if (li.SendFrom == SendFrom.用户)
                         {
-                            if (li.UserAdminID != history.UserID)
+                            if (li.UserAdminID != afterSales.UserID)
                             {
                                 item.ErrorTips = "当前信息提交人与工单提交人不一致";
                                 item.Name = "本信息用户ID:" + li.UserAdminID.ToString();
                             }
                             else
                             {
-                                item.Name = User == null ? "" : User.Email;
+                                item.Name = member == null ? "" : member.Email;
                             }
-                            item.Avatar = User == null ? "/scripts/images/avatar.png" : User.GetAvatar();
+                            item.Avatar = member == null ? "/scripts/images/avatar.png" : member.GetAvatar();
                         }
                         else if (li.SendFrom == SendFrom.管理员)
                         {
@@ -271,42 +271,42 @@ namespace Lanravia.Controllers
             int pageIndex = 1;
             int pageSize = 20;
             long pageCount = 0;
-            var item = AfterSalesManager.GetModelbyId(model.id);
-            if (item == null)
+            var afterSales = AfterSalesManager.GetModelbyId(model.id);
+            if (afterSales == null)
             {
                 resultModel.Set(false, 1000, "未找到该信息!");
             }
             else
             {
-                Lanravia.DTO.AfterSales history = new Lanravia.DTO.AfterSales(item);
-                Expression<Func<AfterSalesHistory, bool>> conditionA = MyExtensions.True<AfterSalesHistory>();
-                conditionA = conditionA.And(li => li.AfterSalesID == model.id);
-                if (model.lastId > 0) conditionA = conditionA.And(li => li.ID < model.lastId);
+                Lanravia.DTO.AfterSales afterSalesDto = new Lanravia.DTO.AfterSales(afterSales);
+                Expression<Func<AfterSalesHistory, bool>> condition = MyExtensions.True<AfterSalesHistory>();
+                condition = condition.And(li => li.AfterSalesID == model.id);
+                if (model.lastId > 0) condition = condition.And(li => li.ID < model.lastId);
                 IList<AfterSalesHistory> record = AfterSalesHistoryManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<AfterSalesHistory, object>>, bool>() {
                 { m=>m.ID,true}
-            }, conditionA);
-                var User = MemberUsersManager.GetModelbyId(item.UserID);
+            }, condition);
+                var member = MemberUsersManager.GetModelbyId(afterSales.UserID);
                 var adminList = new Dictionary<long, PermissionsAdmin>();
                 resultModel.Set(true, 0, "获取数据成功！", new
                 {
                     pageCount = pageCount,
                     hasPage = pageCount > pageSize,
-                    history = history,
+                    history = afterSalesDto,
                     record = record == null ? null : record.Select((li) =>
                     {
                         var historyItem = new Lanravia.DTO.AfterSalesHistory(li);
                         if (li.SendFrom == SendFrom.用户)
                         {
-                            if (li.UserAdminID != item.UserID)
+                            if (li.UserAdminID != afterSales.UserID)
                             {
                                 historyItem.ErrorTips = "当前信息提交人与工单提交人不一致";
                                 historyItem.Name = "本信息用户ID:" + li.UserAdminID.ToString();
                             }
                             else
                             {
-                                historyItem.Name = User == null ? "" : User.Email;
+                                historyItem.Name = member == null ? "" : member.Email;
                             }
-                            historyItem.Avatar = User == null ? "/scripts/images/avatar.png" : User.GetAvatar();
+                            historyItem.Avatar = member == null ? "/scripts/images/avatar.png" : member.GetAvatar();
                         }
                         else if (li.SendFrom == SendFrom.管理员)
                         {
@@ -379,27 +379,27 @@ namespace Lanravia.Controllers
             if (pageSize < 1 || pageSize > 2000) pageSize = 20;
             long pageCount = 0;
 
-            Expression<Func<Product, bool>> conditionA = MyExtensions.True<Product>();
-            if (!string.IsNullOrWhiteSpace(model.title)) conditionA = conditionA.And(li => li.title.Contains(model.title));
-            if (model.channelId > 0) conditionA = conditionA.And(li => li.channelId == model.channelId);
+            Expression<Func<Product, bool>> condition = MyExtensions.True<Product>();
+            if (!string.IsNullOrWhiteSpace(model.title)) condition = condition.And(li => li.title.Contains(model.title));
+            if (model.channelId > 0) condition = condition.And(li => li.channelId == model.channelId);
 
-            if (model.isTop != null) conditionA = conditionA.And(li => li.isTop == model.isTop);
+            if (model.isTop != null) condition = condition.And(li => li.isTop == model.isTop);
 
-            if (model.Status != null) conditionA = conditionA.And(li => li.Status == model.Status);
-            if (model.MinTime != null) conditionA = conditionA.And(li => li.addTime >= model.MinTime);
-            if (model.MaxTime != null) conditionA = conditionA.And(li => li.addTime <= model.MaxTime);
+            if (model.Status != null) condition = condition.And(li => li.Status == model.Status);
+            if (model.MinTime != null) condition = condition.And(li => li.addTime >= model.MinTime);
+            if (model.MaxTime != null) condition = condition.And(li => li.addTime <= model.MaxTime);
 
             Dictionary<long, Channel> channelList = Lanravia.BLL.ChannelManager.GetAllIDTitleByType(webId, webInfoChannelTypeId, null, false, false);
             var channelIdList = channelList?.Select((m) =>
             {
                 return m.Key;
             }) ?? new List<long>();
-            conditionA = conditionA.And(li => channelIdList.Contains(li.channelId));
+            condition = condition.And(li => channelIdList.Contains(li.channelId));
 
-            IList<Product> listA = ProductManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<Product, object>>, bool>() {
+            IList<Product> list = ProductManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<Product, object>>, bool>() {
                 { m=>m.isTop,true},{ m=>m.sortTime,true}, { m=>m.ID,true}
-            }, conditionA);
-            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(ProductManager.GetGrid(webId, webInfoChannelTypeId), pageIndex, pageCount, listA), false);
+            }, condition);
+            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(ProductManager.GetGrid(webId, webInfoChannelTypeId), pageIndex, pageCount, list), false);
             return resultModel.SetCurrentPostLang();
         }
         /// <summary>
@@ -526,13 +526,13 @@ namespace Lanravia.Controllers
             bool move = PostHelper.GetBool("move", true);
             string logTitle = "修改商品信息排序[ID:" + id + "]";
 
-            Expression<Func<Product, bool>> conditionA = MyExtensions.True<Product>();
-            if (!string.IsNullOrWhiteSpace(model.title)) conditionA = conditionA.And(li => li.title.Contains(model.title));
-            if (model.channelId > 0) conditionA = conditionA.And(li => li.channelId == model.channelId);
+            Expression<Func<Product, bool>> condition = MyExtensions.True<Product>();
+            if (!string.IsNullOrWhiteSpace(model.title)) condition = condition.And(li => li.title.Contains(model.title));
+            if (model.channelId > 0) condition = condition.And(li => li.channelId == model.channelId);
             
-            if (model.Status != null) conditionA = conditionA.And(li => li.Status == model.Status);
+            if (model.Status != null) condition = condition.And(li => li.Status == model.Status);
 
-            resultModel = ProductManager.MoveOrderBy(id, webId, webInfoChannelTypeId, move, conditionA);
+            resultModel = ProductManager.MoveOrderBy(id, webId, webInfoChannelTypeId, move, condition);
             if (resultModel.success)
             {
                 PermissionsLogManager.Insert(PermissionsLogType.ProductLogType.ProductList, principal.UserModel.ID, principal.UserModel.UserName, principal.UserModel.Name, "成功" + logTitle, model);
@@ -609,12 +609,12 @@ namespace Lanravia.Controllers
             if (pageIndex < 1) pageIndex = 1;
             if (pageSize < 1 || pageSize > 2000) pageSize = 20;
             long pageCount = 0;
-            Expression<Func<ProductConfig, bool>> conditionA = MyExtensions.True<ProductConfig>();
-            if(model.WebInfoChannelTypeId!=null) conditionA = conditionA.And(li => li.WebInfoChannelTypeId==model.WebInfoChannelTypeId);
-            if(!string.IsNullOrWhiteSpace(model.Title)) conditionA = conditionA.And(li => li.Title.Contains(model.Title));
-            if(!string.IsNullOrWhiteSpace(model.Name)) conditionA = conditionA.And(li => li.Name.Contains(model.Name));
-            IList<ProductConfig> listA = ProductConfigManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<ProductConfig, object>>, bool>() { { m => m.WebInfoChannelTypeId, false }, { m => m.Pid, false }, }, conditionA);
-            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(ProductConfigManager.GetGrid(webId), pageIndex, pageCount, listA), false);
+            Expression<Func<ProductConfig, bool>> condition = MyExtensions.True<ProductConfig>();
+            if(model.WebInfoChannelTypeId!=null) condition = condition.And(li => li.WebInfoChannelTypeId==model.WebInfoChannelTypeId);
+            if(!string.IsNullOrWhiteSpace(model.Title)) condition = condition.And(li => li.Title.Contains(model.Title));
+            if(!string.IsNullOrWhiteSpace(model.Name)) condition = condition.And(li => li.Name.Contains(model.Name));
+            IList<ProductConfig> list = ProductConfigManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<ProductConfig, object>>, bool>() { { m => m.WebInfoChannelTypeId, false }, { m => m.Pid, false }, }, condition);
+            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(ProductConfigManager.GetGrid(webId), pageIndex, pageCount, list), false);
             return resultModel.SetCurrentPostLang();
         }
         /// <summary>
@@ -746,17 +746,17 @@ namespace Lanravia.Controllers
             if (pageSize < 1 || pageSize > 2000) pageSize = 20;
             long pageCount = 0;
 
-            Expression<Func<ProductSku, bool>> conditionA = MyExtensions.True<ProductSku>();
-            if (!string.IsNullOrWhiteSpace(model.Title)) conditionA = conditionA.And(li => li.Title.Contains(model.Title));
-            if (!string.IsNullOrWhiteSpace(model.Sku)) conditionA = conditionA.And(li => li.Sku.Contains(model.Sku));
-            if (model.ProductId > 0) conditionA = conditionA.And(li => li.ProductId == model.ProductId);
-            if (model.Status != null) conditionA = conditionA.And(li => li.Status == model.Status);
-            if (model.Min != null) conditionA = conditionA.And(li => li.Stock >= model.Min);
-            if (model.Max != null) conditionA = conditionA.And(li => li.Stock <= model.Max);
-            IList<ProductSku> listA = ProductSkuManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<ProductSku, object>>, bool>() {
+            Expression<Func<ProductSku, bool>> condition = MyExtensions.True<ProductSku>();
+            if (!string.IsNullOrWhiteSpace(model.Title)) condition = condition.And(li => li.Title.Contains(model.Title));
+            if (!string.IsNullOrWhiteSpace(model.Sku)) condition = condition.And(li => li.Sku.Contains(model.Sku));
+            if (model.ProductId > 0) condition = condition.And(li => li.ProductId == model.ProductId);
+            if (model.Status != null) condition = condition.And(li => li.Status == model.Status);
+            if (model.Min != null) condition = condition.And(li => li.Stock >= model.Min);
+            if (model.Max != null) condition = condition.And(li => li.Stock <= model.Max);
+            IList<ProductSku> list = ProductSkuManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<ProductSku, object>>, bool>() {
                 { m=>m.LastTime,true},{ m=>m.ID,true}
-            }, conditionA);
-            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(ProductSkuManager.GetGrid(webId), pageIndex, pageCount, listA), false);
+            }, condition);
+            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(ProductSkuManager.GetGrid(webId), pageIndex, pageCount, list), false);
             return resultModel.SetCurrentPostLang();
         }
         /// <summary>
@@ -860,15 +860,15 @@ namespace Lanravia.Controllers
             if (pageSize < 1 || pageSize > 2000) pageSize = 20;
             long pageCount = 0;
 
-            Expression<Func<ShopCart, bool>> conditionA = MyExtensions.True<ShopCart>();
-            if (!string.IsNullOrWhiteSpace(model.Title)) conditionA = conditionA.And(li => li.Title.Contains(model.Title));
-            if (!string.IsNullOrWhiteSpace(model.Sku)) conditionA = conditionA.And(li => li.Sku.Contains(model.Sku));
-            if (model.ProductId > 0) conditionA = conditionA.And(li => li.ProductId == model.ProductId);
-            if (model.UserId > 0) conditionA = conditionA.And(li => li.UserId == model.UserId);
-            IList<ShopCart> listA = ShopCartManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<ShopCart, object>>, bool>() {
+            Expression<Func<ShopCart, bool>> condition = MyExtensions.True<ShopCart>();
+            if (!string.IsNullOrWhiteSpace(model.Title)) condition = condition.And(li => li.Title.Contains(model.Title));
+            if (!string.IsNullOrWhiteSpace(model.Sku)) condition = condition.And(li => li.Sku.Contains(model.Sku));
+            if (model.ProductId > 0) condition = condition.And(li => li.ProductId == model.ProductId);
+            if (model.UserId > 0) condition = condition.And(li => li.UserId == model.UserId);
+            IList<ShopCart> list = ShopCartManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<ShopCart, object>>, bool>() {
                 { m=>m.AddTime,true},{ m=>m.ID,true}
-            }, conditionA);
-            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(ShopCartManager.GetGrid(webId), pageIndex, pageCount, listA), false);
+            }, condition);
+            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(ShopCartManager.GetGrid(webId), pageIndex, pageCount, list), false);
             return resultModel.SetCurrentPostLang();
         }
         /// <summary>
@@ -949,15 +949,15 @@ namespace Lanravia.Controllers
             if (pageSize < 1 || pageSize > 2000) pageSize = 20;
             long pageCount = 0;
 
-            Expression<Func<UserAddress, bool>> conditionA = MyExtensions.True<UserAddress>();
-            if (model.UserID > 0) conditionA = conditionA.And(li => li.UserID == model.UserID);
-            if (model.MinTime != null) conditionA = conditionA.And(li => li.AddTime >= model.MinTime);
-            if (model.MaxTime != null) conditionA = conditionA.And(li => li.AddTime <= model.MaxTime);
+            Expression<Func<UserAddress, bool>> condition = MyExtensions.True<UserAddress>();
+            if (model.UserID > 0) condition = condition.And(li => li.UserID == model.UserID);
+            if (model.MinTime != null) condition = condition.And(li => li.AddTime >= model.MinTime);
+            if (model.MaxTime != null) condition = condition.And(li => li.AddTime <= model.MaxTime);
 
-            IList<UserAddress> listA = UserAddressManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<UserAddress, object>>, bool>() {
+            IList<UserAddress> list = UserAddressManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<UserAddress, object>>, bool>() {
                 { m=>m.LastTime,true},{ m=>m.ID,true}
-            }, conditionA); 
-            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(UserAddressManager.GetGrid(webId), pageIndex, pageCount, listA), false);
+            }, condition); 
+            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(UserAddressManager.GetGrid(webId), pageIndex, pageCount, list), false);
             return resultModel.SetCurrentPostLang();
         }
         /// <summary>
@@ -1063,16 +1063,16 @@ namespace Lanravia.Controllers
             if (pageSize < 1 || pageSize > 2000) pageSize = 20;
             long pageCount = 0;
 
-            Expression<Func<UserAddressHistory, bool>> conditionA = MyExtensions.True<UserAddressHistory>();
-            if (model.UserID > 0) conditionA = conditionA.And(li => li.UserID == model.UserID);
-            if (model.IsEdit != null) conditionA = conditionA.And(li => li.IsEdit == model.IsEdit);
-            if (model.MinTime != null) conditionA = conditionA.And(li => li.AddTime >= model.MinTime);
-            if (model.MaxTime != null) conditionA = conditionA.And(li => li.AddTime <= model.MaxTime);
+            Expression<Func<UserAddressHistory, bool>> condition = MyExtensions.True<UserAddressHistory>();
+            if (model.UserID > 0) condition = condition.And(li => li.UserID == model.UserID);
+            if (model.IsEdit != null) condition = condition.And(li => li.IsEdit == model.IsEdit);
+            if (model.MinTime != null) condition = condition.And(li => li.AddTime >= model.MinTime);
+            if (model.MaxTime != null) condition = condition.And(li => li.AddTime <= model.MaxTime);
 
-            IList<UserAddressHistory> listA = UserAddressHistoryManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<UserAddressHistory, object>>, bool>() {
+            IList<UserAddressHistory> list = UserAddressHistoryManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<UserAddressHistory, object>>, bool>() {
                 { m=>m.AddTime,true},{ m=>m.ID,true}
-            }, conditionA);
-            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(UserAddressHistoryManager.GetGrid(webId), pageIndex, pageCount, listA), false);
+            }, condition);
+            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(UserAddressHistoryManager.GetGrid(webId), pageIndex, pageCount, list), false);
             return resultModel.SetCurrentPostLang();
         }
         /// <summary>
@@ -1124,19 +1124,19 @@ namespace Lanravia.Controllers
             if (pageSize < 1 || pageSize > 2000) pageSize = 20;
             long pageCount = 0;
 
-            Expression<Func<UserOrder, bool>> conditionA = MyExtensions.True<UserOrder>();
-            if (!string.IsNullOrWhiteSpace(model.UserID)) conditionA = conditionA.And(li => (li.UserID + "").Contains(model.UserID));
-            if (!string.IsNullOrWhiteSpace(model.OrderID)) conditionA = conditionA.And(li => (li.ID + "").Contains(model.OrderID));
-            if (!string.IsNullOrWhiteSpace(model.Email)) conditionA = conditionA.And(li => li.Email.Contains(model.Email));
-            if (model.Status != null) conditionA = conditionA.And(li => li.Status == model.Status);
-            if (model.HasReturn != null) conditionA = conditionA.And(li => li.HasReturn == model.HasReturn);
-            if (model.MinTime != null) conditionA = conditionA.And(li => li.AddTime >= model.MinTime);
-            if (model.MaxTime != null) conditionA = conditionA.And(li => li.AddTime <= model.MaxTime);
+            Expression<Func<UserOrder, bool>> condition = MyExtensions.True<UserOrder>();
+            if (!string.IsNullOrWhiteSpace(model.UserID)) condition = condition.And(li => (li.UserID + "").Contains(model.UserID));
+            if (!string.IsNullOrWhiteSpace(model.OrderID)) condition = condition.And(li => (li.ID + "").Contains(model.OrderID));
+            if (!string.IsNullOrWhiteSpace(model.Email)) condition = condition.And(li => li.Email.Contains(model.Email));
+            if (model.Status != null) condition = condition.And(li => li.Status == model.Status);
+            if (model.HasReturn != null) condition = condition.And(li => li.HasReturn == model.HasReturn);
+            if (model.MinTime != null) condition = condition.And(li => li.AddTime >= model.MinTime);
+            if (model.MaxTime != null) condition = condition.And(li => li.AddTime <= model.MaxTime);
 
-            IList<UserOrder> listA = UserOrderManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<UserOrder, object>>, bool>() {
+            IList<UserOrder> list = UserOrderManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<UserOrder, object>>, bool>() {
                 { m=>m.ID,true}
-            }, conditionA);
-            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(UserOrderManager.GetGrid(webId), pageIndex, pageCount, listA), false);
+            }, condition);
+            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(UserOrderManager.GetGrid(webId), pageIndex, pageCount, list), false);
             return resultModel.SetCurrentPostLang();
         }
         /// <summary>
@@ -1164,7 +1164,7 @@ namespace Lanravia.Controllers
             }
             return resultModel.SetCurrentPostLang();
         }
-        #region 関閉
+        #region 关闭
         /// <summary>
         /// 关闭订单管理
         /// </summary>
@@ -1191,7 +1191,7 @@ namespace Lanravia.Controllers
             return resultModel.SetCurrentPostLang();
         }
         #endregion
-        #region 発貨
+        #region 发货
         /// <summary>
         /// 订单发货管理
         /// </summary>
@@ -1268,13 +1268,13 @@ namespace Lanravia.Controllers
             if (pageSize < 1 || pageSize > 2000) pageSize = 20;
             long pageCount = 0;
 
-            Expression<Func<UserOrderHistoryLog, bool>> conditionA = MyExtensions.True<UserOrderHistoryLog>();
-            conditionA = conditionA.And(li => li.UserOrderID == model.UserOrderID);
+            Expression<Func<UserOrderHistoryLog, bool>> condition = MyExtensions.True<UserOrderHistoryLog>();
+            condition = condition.And(li => li.UserOrderID == model.UserOrderID);
 
-            IList<UserOrderHistoryLog> listA = UserOrderHistoryLogManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<UserOrderHistoryLog, object>>, bool>() {
+            IList<UserOrderHistoryLog> list = UserOrderHistoryLogManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<UserOrderHistoryLog, object>>, bool>() {
                 { m=>m.AddTime,true},{ m=>m.ID,true}
-            }, conditionA);
-            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(UserOrderHistoryLogManager.GetGrid(webId), pageIndex, pageCount, listA), false);
+            }, condition);
+            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(UserOrderHistoryLogManager.GetGrid(webId), pageIndex, pageCount, list), false);
             return resultModel.SetCurrentPostLang();
         }
         #endregion 订单记录管理
@@ -1294,20 +1294,20 @@ namespace Lanravia.Controllers
             if (pageSize < 1 || pageSize > 2000) pageSize = 20;
             long pageCount = 0;
 
-            Expression<Func<ShipAreaTemplate, bool>> conditionA = MyExtensions.True<ShipAreaTemplate>();
+            Expression<Func<ShipAreaTemplate, bool>> condition = MyExtensions.True<ShipAreaTemplate>();
             if (model.CountryID > 0) {
-                conditionA = conditionA.And(li => (li.Area + ",").Contains("C_" + model.CountryID + ","));
+                condition = condition.And(li => (li.Area + ",").Contains("C_" + model.CountryID + ","));
             }
             if (model.ProvinceID > 0)
             {
-                conditionA = conditionA.And(li => (li.Area + ",").Contains("P_" + model.ProvinceID + ","));
+                condition = condition.And(li => (li.Area + ",").Contains("P_" + model.ProvinceID + ","));
             }
-            if (model.Status != null) conditionA = conditionA.And(li => li.Status == model.Status);
+            if (model.Status != null) condition = condition.And(li => li.Status == model.Status);
 
-            IList<ShipAreaTemplate> listA = ShipAreaTemplateManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<ShipAreaTemplate, object>>, bool>() {
+            IList<ShipAreaTemplate> list = ShipAreaTemplateManager.GetAllList(pageSize, pageIndex, out pageCount, new Dictionary<Expression<Func<ShipAreaTemplate, object>>, bool>() {
                  { m=>m.sortTime,true}, { m=>m.ID,true}
-            }, conditionA);
-            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(ShipAreaTemplateManager.GetGrid(webId), pageIndex, pageCount, listA), false);
+            }, condition);
+            resultModel.Set(true, 0, "获取数据成功！", SystemUIHelper.ToResultJson(ShipAreaTemplateManager.GetGrid(webId), pageIndex, pageCount, list), false);
             return resultModel.SetCurrentPostLang();
         }
         /// <summary>
@@ -1432,18 +1432,18 @@ namespace Lanravia.Controllers
             long id = PostHelper.GetLong("id", 0);
             bool move = PostHelper.GetBool("move", true);
             string logTitle = "修改配送信息排序[ID:" + id + "]";
-            Expression<Func<ShipAreaTemplate, bool>> conditionA = MyExtensions.True<ShipAreaTemplate>();
+            Expression<Func<ShipAreaTemplate, bool>> condition = MyExtensions.True<ShipAreaTemplate>();
             if (model.CountryID > 0)
             {
-                conditionA = conditionA.And(li => (li.Area + ",").Contains("C_" + model.CountryID + ","));
+                condition = condition.And(li => (li.Area + ",").Contains("C_" + model.CountryID + ","));
             }
             if (model.ProvinceID > 0)
             {
-                conditionA = conditionA.And(li => (li.Area + ",").Contains("P_" + model.ProvinceID + ","));
+                condition = condition.And(li => (li.Area + ",").Contains("P_" + model.ProvinceID + ","));
             }
-            if (model.Status != null) conditionA = conditionA.And(li => li.Status == model.Status);
+            if (model.Status != null) condition = condition.And(li => li.Status == model.Status);
 
-            resultModel = ShipAreaTemplateManager.MoveOrderBy(id, move, conditionA);
+            resultModel = ShipAreaTemplateManager.MoveOrderBy(id, move, condition);
             if (resultModel.success)
             {
                 PermissionsLogManager.Insert(PermissionsLogType.ShipAreaTemplateLogType.ShipAreaTemplateList, principal.UserModel.ID, principal.UserModel.UserName, principal.UserModel.Name, "成功" + logTitle, model);
@@ -1457,7 +1457,7 @@ namespace Lanravia.Controllers
             return resultModel.SetCurrentPostLang();
         }
         #endregion 配送信息管理
-        #region 运配送信息管理
+        #region 运费模板配置
         /// <summary>
         /// 编辑运费模板配置
         /// </summary>

@@ -541,10 +541,10 @@ namespace Lanravia.Controllers
 
             scriptCss.Append(ScriptHelper.GetInIframeScript(model.GetSysUrl()));
 
-            var classifyId = Lanravia.GetHelper.GetLong("lid", 0);
+            var productId = Lanravia.GetHelper.GetLong("lid", 0);
 
             var item = new ProductSku();
-            item.ProductId = classifyId;
+            item.ProductId = productId;
 
             var formItem = ProductSkuManager.GetFormValidator(webId, false, "1")
                 .SetPostFormValidator("Shop_ApiManager", "ProductSkuAdd", "", "", "", false, "", "", true, true);
@@ -745,10 +745,10 @@ namespace Lanravia.Controllers
 
             scriptCss.Append(ScriptHelper.GetInIframeScript(model.GetSysUrl()));
 
-            var classifyId = Lanravia.GetHelper.GetLong("lid", 0);
+            var userId = Lanravia.GetHelper.GetLong("lid", 0);
 
             var item = new UserAddress();
-            item.UserID = classifyId;
+            item.UserID = userId;
 
             var formItem = UserAddressManager.GetFormValidator("1", item.CountryID)
                 .SetPostFormValidator("Shop_ApiManager", "UserAddressAdd", "", "", "", false, "", "", true, true);
@@ -1079,8 +1079,6 @@ namespace Lanravia.Controllers
 
             scriptCss.Append(ScriptHelper.GetInIframeScript(model.GetSysUrl()));
 
-            var classifyId = Lanravia.GetHelper.GetLong("lid", 0);
-
             var item = new ShipAreaTemplate();
          
             var formItem = ShipAreaTemplateManager.GetFormValidator("1")
@@ -1119,8 +1117,8 @@ namespace Lanravia.Controllers
                 item = new ShipTemplate();
             }
 
-            var id = "1";
-            KeyValuePair<MyDictionary<string, ScriptType>, string> form = ShipTemplateManager.GetFormValidator(id)
+            var groupName = "1";
+            KeyValuePair<MyDictionary<string, ScriptType>, string> form = ShipTemplateManager.GetFormValidator(groupName)
                 .SetPostFormValidator("shop_apimanager", "ShipTemplate", "", "", "", false, "", "", true, true).ToSetHtml(item);
 
             model.FormItemList = new HtmlString(form.Value);
@@ -1132,7 +1130,7 @@ namespace Lanravia.Controllers
             scriptCss.Append(ScriptHelper.GetScriptPath(SystemUIHelper.GetRequiredScriptList().AddRangeOrCover(form.Key)));
 
             scriptCss.Append(ScriptHelper.GetJqueryScript(ScriptHelper.GetBindScript("#NoShipPriceType", "change",
-                @"if(groupName" + id + "().NoShipPriceType=='" + NoShipPriceType.NotShip + @"'){$('#FirstEstimate_liparent').hide();$('#FirstPrice_liparent').hide();$('#AddEstimate_liparent').hide();$('#AddPrice_liparent').hide();}else{$('#FirstEstimate_liparent').show();$('#FirstPrice_liparent').show();$('#AddEstimate_liparent').show();$('#AddPrice_liparent').show();}", true)));
+                @"if(groupName" + groupName + "().NoShipPriceType=='" + NoShipPriceType.NotShip + @"'){$('#FirstEstimate_liparent').hide();$('#FirstPrice_liparent').hide();$('#AddEstimate_liparent').hide();$('#AddPrice_liparent').hide();}else{$('#FirstEstimate_liparent').show();$('#FirstPrice_liparent').show();$('#AddEstimate_liparent').show();$('#AddPrice_liparent').show();}", true)));
             model.ScriptCss = new HtmlString(scriptCss.ToString());
 
             return View("~/Views/Manager/Add.cshtml", model);

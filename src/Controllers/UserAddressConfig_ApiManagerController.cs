@@ -32,20 +32,20 @@ namespace Lanravia.Controllers
             if (page < 1) { page = 1; }
             if (pagenum < 1 || pagenum > 2000) { pagenum = 20; }
             long totalCount = 0;
-            IList<UserAddressConfig> set;
+            IList<UserAddressConfig> list;
             Dictionary<Expression<Func<UserAddressConfig, object>>, bool> keyValues = new Dictionary<Expression<Func<UserAddressConfig, object>>, bool>();
             keyValues.Add(m => m.Pid, false);
-            var lz = MyExtensions.True<UserAddressConfig>();
+            var condition = MyExtensions.True<UserAddressConfig>();
             if (!string.IsNullOrWhiteSpace(model.Title))
             {
-                lz = lz.And(li => li.Title.Contains(model.Title));
+                condition = condition.And(li => li.Title.Contains(model.Title));
             }
             if (!string.IsNullOrWhiteSpace(model.Name))
             {
-                lz = lz.And(li => li.Name.Contains(model.Name));
+                condition = condition.And(li => li.Name.Contains(model.Name));
             }
-            set = UserAddressConfigManager.GetAllList(pagenum, page, out totalCount, keyValues, lz);
-            res.Set(true, 0, "获取数据成功！", UserAddressConfigManager.GetGrid(webId).ToResultJson(page, totalCount, set), false);
+            list = UserAddressConfigManager.GetAllList(pagenum, page, out totalCount, keyValues, condition);
+            res.Set(true, 0, "获取数据成功！", UserAddressConfigManager.GetGrid(webId).ToResultJson(page, totalCount, list), false);
             return res.SetCurrentPostLang();
         }
         /// <summary>

@@ -20,7 +20,7 @@ namespace Lanravia.DTO
         public AfterSales(Models.AfterSales afterSales, IList<AfterSalesHistory> list = null)
         {
             this.ID = afterSales.ID;
-            this.UserID = (int)afterSales.UserID;
+            this.UserID = afterSales.UserID;
             this.UserOrderID = afterSales.UserOrderID;
             this.Status = (int)afterSales.Status;
             this.Title = afterSales.Title;

@@ -65,7 +65,7 @@ namespace Lanravia.DTO
         {
             get
             {
-                return this.AfterSalesType != 0
+                return this.AfterSalesType != (int)Lanravia.Enum.AfterSalesType.Text
                        ? (this.Content ?? "").Split(',').Where(x => !string.IsNullOrWhiteSpace(x)).ToList()
                        : null;
             }
