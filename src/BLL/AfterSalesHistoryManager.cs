@@ -71,34 +71,34 @@ namespace Lanravia.BLL
 			if (afterSalesType == Enum.AfterSalesType.Video)
 			{
 				return SimpleFormValidator("基本设置", "AfterSalesHistoryManager_GetBaseUpdate_" + afterSalesType.ToString()).SetGroup(groupName)
-				   .AddFormValidatorItem(new Action<FormValidatorItem>(op =>
+				   .AddFormValidatorItem(op =>
 				   {
 					   op.Creat<AfterSalesHistory>("视频", m => m.Content, Enum.DoNetControl.InputFile).SetDefaultValue("")
 					   .SetOnShow("请上传视频", "请上传视频", "请上传视频", null)
 					   .SetInputValidator(new InputValidator(Enum.FormValidType.String, "1", "5000", "视频总地址请输入1-5000字符", true, true));
-				   }))
+				   })
 					;
 			}
 
 			if (afterSalesType == Enum.AfterSalesType.Image)
 			{
 				return SimpleFormValidator("基本设置", "AfterSalesHistoryManager_GetBaseUpdate_" + afterSalesType.ToString()).SetGroup(groupName)
-				   .AddFormValidatorItem(new Action<FormValidatorItem>(op =>
+				   .AddFormValidatorItem(op =>
 				   {
 					   op.Creat<AfterSalesHistory>("图片", m => m.Content, Enum.DoNetControl.InputFileImage).SetDefaultValue("")
 					   .SetOnShow("请上传图片", "请上传图片", "请上传图片", null)
 					   .SetInputValidator(new InputValidator(Enum.FormValidType.String, "1", "5000", "图片总地址请输入1-5000字符", true, true));
-				   }))
+				   })
 					;
 			}
 
 			return SimpleFormValidator("基本设置", "AfterSalesHistoryManager_GetBaseUpdate_" + afterSalesType.ToString()).SetGroup(groupName)
-				   .AddFormValidatorItem(new Action<FormValidatorItem>(op =>
+				   .AddFormValidatorItem(op =>
 				   {
 					   op.Creat<AfterSalesHistory>("内容", m => m.Content, Enum.DoNetControl.TextArea).SetDefaultValue("")
 					   .SetOnShow("请输入内容", "请输入内容", "请输入内容", null)
 					   .SetInputValidator(new InputValidator(Enum.FormValidType.String, "1", "5000", "内容请输入1-5000字符", true, true));
-				   }))
+				   })
 					;
 		}
 

@@ -20,8 +20,8 @@ namespace Lanravia.BLL
         public static FlexiGrid GetGrid(long webId)
         {
             #region 取得相关列表
-            var dic = CountryManager.GetDictionaryToEn();
-            var dic1 = ProvinceManager.GetDictionaryTo();
+            CountryManager.GetDictionaryToEn();
+            ProvinceManager.GetDictionaryTo();
 
             #endregion
 

@@ -56,8 +56,7 @@ namespace Lanravia.BLL
             }), false, "left", 200, false, false))
             .AddGridColumn(new GridColumn("图片", "image", GridServiceFun.Creat<Product>((m) =>
             {
-                var images = LinkHelper.GetImage("followtips", m.image, m.image, 56, 16);
-                return images;
+                return LinkHelper.GetImage("followtips", m.image, m.image, 56, 16);
             }), false, "center", 60, false, false))
             .AddGridColumn(new GridColumnSwitch("Shop_ApiManager", "推荐", "isTop", GridServiceFun.Creat<Product>((m) => { return m.isTop; }), Command + "IsTop/" + webTypeId.ToString(), "", false, 60, false))
             .AddGridColumn(new GridColumnSwitch("Shop_ApiManager", "状态", "Status", GridServiceFun.Creat<Product>((m) => { return m.Status; }), Command + "Status/" + webTypeId.ToString(), "", false, 60, false))
@@ -177,8 +176,7 @@ namespace Lanravia.BLL
         /// </summary>
         public static Dictionary<long, Channel> GetChannelList(long webId)
         {
-            var channellist = ChannelManager.GetAllIDTitleByType(webId, 0);
-            return channellist;
+            return ChannelManager.GetAllIDTitleByType(webId, 0);
         }
 
         /// <summary>
@@ -234,9 +232,9 @@ namespace Lanravia.BLL
             {
                 m.Set(Command);
                 //检测参数组验证是否合法
-                var dd = new ProductSkuTableVueController();
-				var specModel = dd.GetValue(model.SpecData);
-                if (dd == null || specModel == null || specModel.Count == 0)
+                var skuTable = new ProductSkuTableVueController();
+				var specModel = skuTable.GetValue(model.SpecData);
+                if (skuTable == null || specModel == null || specModel.Count == 0)
                 {
                     m.Set(false, 1001, "规格数据不正确！", null);
                     return m;
@@ -244,7 +242,7 @@ namespace Lanravia.BLL
                 model.addTime = TimeHelper.Now;//加时间
                 model.addIp = IPUrlHelper.GetIP();//加IP
                 model.ProductSkuList = new List<ProductSku>();
-				var specList = dd.CreatSpecList();
+				var specList = skuTable.CreatSpecList();
                 var firstSpec = new KeyValuePair<string, string>("", "");
                 if (specList?.Count > 0)
                 {
@@ -336,9 +334,9 @@ namespace Lanravia.BLL
                 var m2 = m1.CopyToModel<Product>(new Product());
                 UI.SetChangeValue(m2, model, GetFormValidator(webId, webTypeId, "1", "").GetFormValidatorItemArray(), null, true);
                 //检测参数组验证是否合法
-                var dd = new ProductSkuTableVueController();
-				var specModel = dd.GetValue(model.SpecData);
-                if (dd == null || specModel == null || specModel.Count == 0)
+                var skuTable = new ProductSkuTableVueController();
+				var specModel = skuTable.GetValue(model.SpecData);
+                if (skuTable == null || specModel == null || specModel.Count == 0)
                 {
                     m.Set(false, 1001, "规格数据不正确！", null);
                     return m;
@@ -346,7 +344,7 @@ namespace Lanravia.BLL
                 m2.lastTime = TimeHelper.Now;//加时间
                 m2.lastIp = IPUrlHelper.GetIP();//加IP
                 m2.ProductSkuList = new List<ProductSku>();
-				var specList = dd.CreatSpecList();
+				var specList = skuTable.CreatSpecList();
                 var firstSpec = new KeyValuePair<string, string>("","");
                 if (specList?.Count > 0)
                 {
@@ -493,16 +491,16 @@ namespace Lanravia.BLL
 
             //----------------------移动开始-------------------------
 
-            var addTime = model.sortTime;
+            var oldSortTime = model.sortTime;
             IList<Product> olist = null;
             if (move)
             {
-                exp = exp.And(li => li.sortTime >= addTime && li.ID != Id);
+                exp = exp.And(li => li.sortTime >= oldSortTime && li.ID != Id);
                 olist = GetAllList(1, exp, new Dictionary<Expression<Func<Product, object>>, bool> { { x => x.sortTime, false }, { x => x.ID, false } });
             }
             else
             {
-                exp = exp.And(li => li.sortTime <= addTime && li.ID != Id);
+                exp = exp.And(li => li.sortTime <= oldSortTime && li.ID != Id);
                 olist = GetAllList(1, exp, new Dictionary<Expression<Func<Product, object>>, bool> { { x => x.sortTime, true }, { x => x.ID, true } });
             }
             //----------------------移动结束-------------------------
@@ -515,7 +513,7 @@ namespace Lanravia.BLL
                 else
                 {
                     model.sortTime = olist[0].sortTime;
-                    olist[0].sortTime = addTime;
+                    olist[0].sortTime = oldSortTime;
                 }
                 if (ProductServices.UpdateList(new List<Product> { model, olist[0] }))
                 {
@@ -558,11 +556,11 @@ namespace Lanravia.BLL
                 return m;
             }
             //----------------------移动开始-------------------------
-            var addTime = TimeHelper.Now;
+            var sortTime = TimeHelper.Now;
             for (int i = list.Count; i > 0; i--)
             {
-                list[i - 1].sortTime = addTime;
-                addTime = addTime.AddSeconds(-1);
+                list[i - 1].sortTime = sortTime;
+                sortTime = sortTime.AddSeconds(-1);
             }
             if (ProductServices.UpdateList(list))
             {

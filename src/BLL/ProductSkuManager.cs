@@ -234,31 +234,31 @@ namespace Lanravia.BLL
                 return result;
             }
             result.Set(Command);
-            var product = GetModelBySku(model.Sku);
-            if (product != null && product.ID != model.ID)
+            var existing = GetModelBySku(model.Sku);
+            if (existing != null && existing.ID != model.ID)
             {
                 result.Set(false, 1001, "该Sku已存在！");
                 return result;
             }
-            product = GetModelBySpec(model.ProductId, model.Value);
-            if (product != null && product.ID != model.ID)
+            existing = GetModelBySpec(model.ProductId, model.Value);
+            if (existing != null && existing.ID != model.ID)
             {
                 result.Set(false, 1004, "该规格值已存在！");
                 return result;
             }
-            product = GetModelbyId(model.ID);
-            if (product == null)
+            existing = GetModelbyId(model.ID);
+            if (existing == null)
             {
                 result.Set(false, 2002, "未找到该信息！");
                 return result;
             }
-            UI.SetChangeValue(product, model, GetFormValidator(webId, true, "1").GetFormValidatorItemArray());
-            product.LastTime = TimeHelper.Now;
-            product.LastIp = IPUrlHelper.GetIP();
-            if (ProductSkuServices.Update(product))
+            UI.SetChangeValue(existing, model, GetFormValidator(webId, true, "1").GetFormValidatorItemArray());
+            existing.LastTime = TimeHelper.Now;
+            existing.LastIp = IPUrlHelper.GetIP();
+            if (ProductSkuServices.Update(existing))
             {
                 RemoveCache();
-                result.Set(true, 2003, "操作成功！", product);
+                result.Set(true, 2003, "操作成功！", existing);
                 return result;
             }
             result.Set(false, 2004, "操作失败！");

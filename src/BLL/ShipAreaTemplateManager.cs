@@ -25,8 +25,8 @@ namespace Lanravia.BLL
         /// <returns></returns>
         public static FlexiGrid GetGrid(long webId)
         {
-            var contryList = CountryManager.GetDictionaryToEn();
-            FlexiGrid dialog = UIContextBase.SimpleGrid("Shop_ApiManager", Command + "List")
+            var countryNames = CountryManager.GetDictionaryToEn();
+            FlexiGrid grid = UIContextBase.SimpleGrid("Shop_ApiManager", Command + "List")
                 .SetUsePager(true)
                 .AddGridColumn(new GridColumn("ID", "ID", GridServiceFun.Creat<ShipAreaTemplate>(m => m.ID), false, "left", 50))
                 .AddGridColumn(new GridColumn("备注说明", "Title", GridServiceFun.Creat<ShipAreaTemplate>(m => m.Title)))
@@ -35,9 +35,9 @@ namespace Lanravia.BLL
                     string v = "";
                     foreach (var item in m.Area.Split(','))
                     {
-                        if (item.StartsWith("C_")&&contryList.ContainsKey(item.Substring(2)))
+                        if (item.StartsWith("C_")&&countryNames.ContainsKey(item.Substring(2)))
                         {
-                            v += contryList.GetStringValue(item.Substring(2)) + ",";
+                            v += countryNames.GetStringValue(item.Substring(2)) + ",";
                         }
                     }
                     return v;
@@ -48,43 +48,43 @@ namespace Lanravia.BLL
                 .AddGridColumn(new GridColumn("续费", "AddPrice", GridServiceFun.Creat<ShipAreaTemplate>(m => m.AddPrice)))
                 .AddGridColumn(new GridColumn("状态", "Status", GridServiceFun.Creat<ShipAreaTemplate>(m => m.Status ? "启用" : "禁用"), false, GridColumn.Center, 50))
                 .AddGridColumn(new GridColumn("排序", "sortTime", GridServiceFun.Creat<ShipAreaTemplate>(m => m.sortTime.FormatTime()), false, GridColumn.Center, 120));
-            var cm = AuthorizeIHelper.GetPrincipal<PermissionsAdmin>();
-            if (cm != null && cm.UserModel != null && AdminHelper.CheckMenus(cm.UserModel, Command + "Edit").success)
+            var identity = AuthorizeIHelper.GetPrincipal<PermissionsAdmin>();
+            if (identity != null && identity.UserModel != null && AdminHelper.CheckMenus(identity.UserModel, Command + "Edit").success)
             {
-                dialog.AddGridColumnButton(new GridColumnButton("Shop_ApiManager", GridColumnButtonType.Action, "下移", "moveDown", GridServiceFun.Creat<ShipAreaTemplate>(m => false), "layui-btn-moveDown", Command + "Move", "", false, GridColumn.Center, 80));
-                dialog.AddGridColumnButton(new GridColumnButton("Shop_ApiManager", GridColumnButtonType.Action, "上移", "moveUp", GridServiceFun.Creat<ShipAreaTemplate>(m => true), "layui-btn-moveUp", Command + "Move", "", false, GridColumn.Center, 80));
+                grid.AddGridColumnButton(new GridColumnButton("Shop_ApiManager", GridColumnButtonType.Action, "下移", "moveDown", GridServiceFun.Creat<ShipAreaTemplate>(m => false), "layui-btn-moveDown", Command + "Move", "", false, GridColumn.Center, 80));
+                grid.AddGridColumnButton(new GridColumnButton("Shop_ApiManager", GridColumnButtonType.Action, "上移", "moveUp", GridServiceFun.Creat<ShipAreaTemplate>(m => true), "layui-btn-moveUp", Command + "Move", "", false, GridColumn.Center, 80));
             }
-            dialog.AddGridColumn(new GridColumn("添加时间", "AddTime", GridServiceFun.Creat<ShipAreaTemplate>(m => m.AddTime.FormatTime()), false, GridColumn.Center, 120))
+            grid.AddGridColumn(new GridColumn("添加时间", "AddTime", GridServiceFun.Creat<ShipAreaTemplate>(m => m.AddTime.FormatTime()), false, GridColumn.Center, 120))
                 .AddGridColumn(new GridColumn("添加IP", "AddIp", GridServiceFun.Creat<ShipAreaTemplate>(m => m.AddIp), false, GridColumn.Center, 100));
 
-            dialog.AddGridColumn(new GridColumn("更新时间", "LastTime", GridServiceFun.Creat<ShipAreaTemplate>(m => m.LastTime.FormatTime()), false, GridColumn.Center, 120))
+            grid.AddGridColumn(new GridColumn("更新时间", "LastTime", GridServiceFun.Creat<ShipAreaTemplate>(m => m.LastTime.FormatTime()), false, GridColumn.Center, 120))
                 .AddGridColumn(new GridColumn("更新IP", "LastIp", GridServiceFun.Creat<ShipAreaTemplate>(m => m.LastIp), false, GridColumn.Center, 100));
 
-            if (cm != null && cm.UserModel != null)
+            if (identity != null && identity.UserModel != null)
             {
-                if (AdminHelper.CheckMenus(cm.UserModel, Command + "Edit").success)
+                if (AdminHelper.CheckMenus(identity.UserModel, Command + "Edit").success)
                 {
-                    dialog.AddGridColumnButton(new GridColumnButton("Shop_Manager", GridColumnButtonType.Edit, "修改", "Edit_ID", GridServiceFun.Creat<ShipAreaTemplate>(m => m.ID), "edit", Command + "Edit?id={id}", "", false, GridColumn.Center, 60));
+                    grid.AddGridColumnButton(new GridColumnButton("Shop_Manager", GridColumnButtonType.Edit, "修改", "Edit_ID", GridServiceFun.Creat<ShipAreaTemplate>(m => m.ID), "edit", Command + "Edit?id={id}", "", false, GridColumn.Center, 60));
                 }
-                if (AdminHelper.CheckMenus(cm.UserModel, Command + "Add").success)
+                if (AdminHelper.CheckMenus(identity.UserModel, Command + "Add").success)
                 {
-                    dialog.AddGridButton(new GridButton("Shop_Manager", GridButtonType.Add, "Add", "添加", Command + "Add", "add", " "));
+                    grid.AddGridButton(new GridButton("Shop_Manager", GridButtonType.Add, "Add", "添加", Command + "Add", "add", " "));
                     if (WebConfigManager.GetConfigByCache().isDeBug)
                     {
-                        dialog.AddGridButton(new GridButton("Shop_ApiManager", GridButtonType.Post, "Order", "重置排序", Command + "ResetOrder", "post", " "));
+                        grid.AddGridButton(new GridButton("Shop_ApiManager", GridButtonType.Post, "Order", "重置排序", Command + "ResetOrder", "post", " "));
                     }
                 }
-                if (AdminHelper.CheckMenus(cm.UserModel, Command + "Delete").success)
+                if (AdminHelper.CheckMenus(identity.UserModel, Command + "Delete").success)
                 {
-                    dialog.AddGridButton(new GridButton("Shop_ApiManager", GridButtonType.Post, "Delete", "删除", Command+"Delete", "delete", " "));
+                    grid.AddGridButton(new GridButton("Shop_ApiManager", GridButtonType.Post, "Delete", "删除", Command+"Delete", "delete", " "));
                 }
             }
 
-            dialog.AddGridSearch(new GridSearch(DoNetControl.Select2, true, "CountryID", "请选择国家/地区", "", 0, CountryManager.GetDictionaryToEn()))
+            grid.AddGridSearch(new GridSearch(DoNetControl.Select2, true, "CountryID", "请选择国家/地区", "", 0, CountryManager.GetDictionaryToEn()))
                 .AddGridSearch(new GridSearch(DoNetControl.Select2, true, "ProvinceID", "请选择省/地区"))
                 .AddGridSearch(new GridSearch(DoNetControl.Select2, true, "Status", "请选择状态", "", 0, GetDisplayDictionary()));
 
-            return dialog;
+            return grid;
         }
         /// <summary>
         /// 获取表单验证器
@@ -118,10 +118,10 @@ namespace Lanravia.BLL
                 ID = "C_0",
                 ParentId = "C",
             });
-            var contry = CountryManager.GetDictionary();
-            if (contry != null)
+            var countries = CountryManager.GetDictionary();
+            if (countries != null)
             {
-                foreach (var country in contry)
+                foreach (var country in countries)
                 {
                     list.Add(new CheckTableList()
                     {
@@ -175,17 +175,17 @@ namespace Lanravia.BLL
         /// <returns></returns>
         public static ResultModel Insert(ShipAreaTemplate model)
         {
-            ResultModel ress = new ResultModel(Command);
+            ResultModel result = new ResultModel(Command);
             if (model == null)
             {
-                ress.Set(false, 1000, "获取信息失败！");
-                return ress;
+                result.Set(false, 1000, "获取信息失败！");
+                return result;
             }
 
-            ress = GetFormValidator("1").Check(model);
-            if (!ress.success) { return ress; }
-            ress.Set(Command);
-            if (ShipTemplateManager.GetConfigByCache().ShipTemplateType == ShipTemplateType.New)
+            result = GetFormValidator("1").Check(model);
+            if (!result.success) { return result; }
+            result.Set(Command);
+            if (ShipTemplateManager.GetConfigByCache().ShipTemplateType == ShipTemplateType.Number)
             {
                 model.FirstEstimate = Math.Floor(model.FirstEstimate);
                 model.AddEstimate = Math.Floor(model.AddEstimate);
@@ -198,14 +198,14 @@ namespace Lanravia.BLL
             if (model.ID > 0)
             {
                 RemoveCache();
-                ress.Set(true, 1002, "操作成功！", model);
+                result.Set(true, 1002, "操作成功！", model);
             }
             else
             {
-                ress.Set(false, 1003, "操作失败！");
+                result.Set(false, 1003, "操作失败！");
             }
 
-            return ress;
+            return result;
         }
 
         /// <summary>
@@ -215,28 +215,28 @@ namespace Lanravia.BLL
         /// <returns></returns>
         public static ResultModel Update(ShipAreaTemplate model)
         {
-            ResultModel ress = new ResultModel(Command);
+            ResultModel result = new ResultModel(Command);
             if (model == null)
             {
-                ress.Set(false, 2000, "获取信息失败！");
-                return ress;
+                result.Set(false, 2000, "获取信息失败！");
+                return result;
             }
 
-            ress = GetFormValidator("1").Check(model);
-            if (!ress.success) { return ress; }
-            ress.Set(Command);
+            result = GetFormValidator("1").Check(model);
+            if (!result.success) { return result; }
+            result.Set(Command);
             var oldmodel = GetModelbyId(model.ID);
 
             if (oldmodel == null)
             {
-                ress.Set(false, 2002, "未找到该信息！");
-                return ress;
+                result.Set(false, 2002, "未找到该信息！");
+                return result;
             }
 
             UI.SetChangeValue(oldmodel, model, GetFormValidator("1").GetFormValidatorItemArray());
 
 
-            if (ShipTemplateManager.GetConfigByCache().ShipTemplateType == ShipTemplateType.New)
+            if (ShipTemplateManager.GetConfigByCache().ShipTemplateType == ShipTemplateType.Number)
             {
                 oldmodel.FirstEstimate = Math.Floor(oldmodel.FirstEstimate);
                 oldmodel.AddEstimate = Math.Floor(oldmodel.AddEstimate);
@@ -248,14 +248,14 @@ namespace Lanravia.BLL
             if (ShipAreaTemplateServices.Update(oldmodel))
             {
                 RemoveCache();
-                ress.Set(true, 2003, "操作成功！", oldmodel);
+                result.Set(true, 2003, "操作成功！", oldmodel);
             }
             else
             {
-                ress.Set(false, 2004, "操作失败！");
+                result.Set(false, 2004, "操作失败！");
             }
 
-            return ress;
+            return result;
         }
 
         /// <summary>
@@ -265,23 +265,23 @@ namespace Lanravia.BLL
         /// <returns></returns>
         public static ResultModel DeletebyId(long id)
         {
-            ResultModel ress = new ResultModel(Command);
+            ResultModel result = new ResultModel(Command);
             if (ShipAreaTemplateServices.GetModelbyId(id) == null)
             {
-                ress.Set(true, 3000, "操作成功！", 0);
-                return ress;
+                result.Set(true, 3000, "操作成功！", 0);
+                return result;
             }
             if (ShipAreaTemplateServices.DeletebyId(id))
             {
                 RemoveCache();
-                ress.Set(true, 3002, "操作成功！");
+                result.Set(true, 3002, "操作成功！");
             }
             else
             {
-                ress.Set(false, 3003, "操作失败！");
+                result.Set(false, 3003, "操作失败！");
             }
 
-            return ress;
+            return result;
         }
 
         /// <summary>
@@ -291,22 +291,22 @@ namespace Lanravia.BLL
         /// <returns></returns>
         public static ResultModel DeleteList(IList<long> idlist)
         {
-            ResultModel ress = new ResultModel(Command);
+            ResultModel result = new ResultModel(Command);
             if (idlist == null || idlist.Count == 0)
             {
-                ress.Set(false, 4000, "请选择要删除的信息！");
-                return ress;
+                result.Set(false, 4000, "请选择要删除的信息！");
+                return result;
             }
             if (ShipAreaTemplateServices.DeleteList(idlist))
             {
                 RemoveCache();
-                ress.Set(true, 4004, "操作成功！");
+                result.Set(true, 4004, "操作成功！");
             }
             else
             {
-                ress.Set(false, 4005, "操作失败！");
+                result.Set(false, 4005, "操作失败！");
             }
-            return ress;
+            return result;
         }
 
         /// <summary>
@@ -318,12 +318,12 @@ namespace Lanravia.BLL
         /// <returns></returns>
         public static ResultModel MoveOrderBy(long Id, bool move, Expression<Func<ShipAreaTemplate, bool>> exp)
         {
-            ResultModel ress = new ResultModel(Command);
+            ResultModel result = new ResultModel(Command);
             var model = GetModelbyId(Id);
             if (model == null)
             {
-                ress.Set(false, 6000, "获取信息失败！");
-                return ress;
+                result.Set(false, 6000, "获取信息失败！");
+                return result;
             }
             if (exp == null)
             {
@@ -356,18 +356,18 @@ namespace Lanravia.BLL
                 if (ShipAreaTemplateServices.UpdateList(new List<ShipAreaTemplate>() { model, nowOrder[0] }))
                 {
                     RemoveCache();
-                    ress.Set(true, 6001, "操作成功！");
+                    result.Set(true, 6001, "操作成功！");
                 }
                 else
                 {
-                    ress.Set(false, 6002, "操作失败！");
+                    result.Set(false, 6002, "操作失败！");
                 }
             }
             else
             {
-                ress.Set(true, 6001, "操作成功！");
+                result.Set(true, 6001, "操作成功！");
             }
-            return ress;
+            return result;
         }
 
         /// <summary>
@@ -377,17 +377,17 @@ namespace Lanravia.BLL
         /// <returns></returns>
         public static ResultModel ResetOrder(IList<long> idlist)
         {
-            ResultModel ress = new ResultModel(Command);
+            ResultModel result = new ResultModel(Command);
             if (idlist == null || idlist.Count == 0)
             {
-                ress.Set(false, 7000, "请选择要重置排序的信息！");
-                return ress;
+                result.Set(false, 7000, "请选择要重置排序的信息！");
+                return result;
             }
             var list = GetAllList(0, li => idlist.Contains(li.ID), new Dictionary<Expression<Func<ShipAreaTemplate, object>>, bool> { { m => m.sortTime, false }, { m => m.ID, false } });
             if (list == null || list.Count == 0)
             {
-                ress.Set(false, 7000, "请选择要重置排序的信息！");
-                return ress;
+                result.Set(false, 7000, "请选择要重置排序的信息！");
+                return result;
             }
             var now = TimeHelper.Now;
             for (int i = list.Count; i > 0; i--)
@@ -398,13 +398,13 @@ namespace Lanravia.BLL
             if (ShipAreaTemplateServices.UpdateList(list))
             {
                 RemoveCache();
-                ress.Set(true, 7002, "操作成功！");
+                result.Set(true, 7002, "操作成功！");
             }
             else
             {
-                ress.Set(false, 7003, "操作失败！");
+                result.Set(false, 7003, "操作失败！");
             }
-            return ress;
+            return result;
         }
 
 

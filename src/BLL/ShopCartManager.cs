@@ -21,7 +21,7 @@ namespace Lanravia.BLL
 
         public static FlexiGrid GetGrid(long webId)
         {
-            var model = WebInfoManager.GetModelbyCacheId(webId);
+            WebInfoManager.GetModelbyCacheId(webId);
             FlexiGrid grid = SimpleGrid("Shop_ApiManager", Command + "List")
                .SetUsePager(true).AddGridColumn(new GridColumn("ID", "ID", GridServiceFun.Creat<ShopCart>(m =>
                {
@@ -373,12 +373,12 @@ namespace Lanravia.BLL
                 {
                     foreach (var li in list)
                     {
-                        var cook = userShopList.FirstOrDefault(m => m.ProductId == li.ProductId && m.Sku == li.Sku);
-                        li.ProductTitle = cook.ProductTitle;
-                        li.Title = cook.Title;
-                        li.Value = cook.Value;
-                        li.Image = cook.Image;
-                        li.Number = cook.Number;
+                        var cookieItem = userShopList.FirstOrDefault(m => m.ProductId == li.ProductId && m.Sku == li.Sku);
+                        li.ProductTitle = cookieItem.ProductTitle;
+                        li.Title = cookieItem.Title;
+                        li.Value = cookieItem.Value;
+                        li.Image = cookieItem.Image;
+                        li.Number = cookieItem.Number;
                     }
                     ShopCartServices.UpdateList(list);
                 }

@@ -27,7 +27,7 @@ namespace Lanravia.BLL
         {
             var country = CountryManager.GetDictionaryToEn();
             var province = ProvinceManager.GetDictionaryTo(0);
-            var p = SimpleGrid("Shop_ApiManager", Command + "List").SetUsePager(true).AddGridColumn(new GridColumn("ID", "ID",
+            var grid = SimpleGrid("Shop_ApiManager", Command + "List").SetUsePager(true).AddGridColumn(new GridColumn("ID", "ID",
               GridServiceFun.Creat<UserAddressHistory>((m) => { return m.ID; }),
               false
               , "left",
@@ -85,7 +85,7 @@ namespace Lanravia.BLL
             {
                 if (AdminHelper.CheckMenus(identity.UserModel, Command + "View").success)
                 {
-                    p.AddGridColumnButton(
+                    grid.AddGridColumnButton(
                         new GridColumnButton("Shop_Manager", GridColumnButtonType.a, "查看", "View_ID",
                         GridServiceFun.Creat<UserAddressHistory>((m) => { return m.ID; }),
                         "view", Command + "View?id={id}", "", false, "center", 60, false, false)
@@ -93,17 +93,17 @@ namespace Lanravia.BLL
                 }
                 if (AdminHelper.CheckMenus(identity.UserModel, Command + "Delete").success)
                 {
-                    p.AddGridButton(
+                    grid.AddGridButton(
                         new GridButton("Shop_ApiManager", GridButtonType.ajax, "Delete", "删除"
                         , Command + "Delete", "delete", " ")
                     );
                 }
             }
-            p.AddGridSearch(new GridSearch(DoNetControl.UserSelectOneAjax, false, "UserID", "请选择用户", "", 0, typeof(UserSelectOneAjaxController).FullName, ""))
+            grid.AddGridSearch(new GridSearch(DoNetControl.UserSelectOneAjax, false, "UserID", "请选择用户", "", 0, typeof(UserSelectOneAjaxController).FullName, ""))
             .AddGridSearch(new GridSearch(DoNetControl.Select, true, "IsEdit", "请选择状态", "", 0, GetStatus(), ""))
-            .AddGridSearch(new GridSearch(DoNetControl.Data, true, "MinTime", "添加时间", "", 100, "", ""))
-            .AddGridSearch(new GridSearch(DoNetControl.Data, true, "MaxTime", "添加时间", "", 100, "", ""));
-            return p;
+            .AddGridSearch(new GridSearch(DoNetControl.Date, true, "MinTime", "添加时间", "", 100, "", ""))
+            .AddGridSearch(new GridSearch(DoNetControl.Date, true, "MaxTime", "添加时间", "", 100, "", ""));
+            return grid;
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace Lanravia.BLL
         /// <returns></returns>
         public static FormValidator GetFormValidator(string groupName, int countryId)
         {
-            var f = SimpleFormValidator("基本设置", Command + "Manager_GetBaseUpdate").SetGroup(groupName)
+            return SimpleFormValidator("基本设置", Command + "Manager_GetBaseUpdate").SetGroup(groupName)
                   .AddFormValidatorItem(op =>
                       {
                           op.Creat("用户", "UserID", DoNetControl.UserSelectOneAjax).SetDefaultValue("")
@@ -194,7 +194,6 @@ namespace Lanravia.BLL
                           .SetDisable(true).SetReadOnly(true)
                           .SetInputValidator(0, 10 + "", "请选择是否默认地址");
                       });
-            return f;
         }
 
         /// <summary>
@@ -221,22 +220,22 @@ namespace Lanravia.BLL
                 m.Set(false, 1000, "获取信息失败！", null);
                 return m;
             }
-            UserAddressHistory first = item.CopyToModel<UserAddressHistory>(new UserAddressHistory());
-            first.IsEdit = isEdit;
-            m = GetFormValidator("1", first.CountryID).Check(first, false);
+            UserAddressHistory history = item.CopyToModel<UserAddressHistory>(new UserAddressHistory());
+            history.IsEdit = isEdit;
+            m = GetFormValidator("1", history.CountryID).Check(history, false);
             if (!m.success)
             {
                 return m;
             }
             m.Set(Command);
-            first.ID = 0;
-            first.AddTime = TimeHelper.Now;
-            first.AddIp = IPUrlHelper.GetIP();
-            first.ID = UserAddressHistoryServices.Insert(first);
-            if (first.ID > 0)
+            history.ID = 0;
+            history.AddTime = TimeHelper.Now;
+            history.AddIp = IPUrlHelper.GetIP();
+            history.ID = UserAddressHistoryServices.Insert(history);
+            if (history.ID > 0)
             {
                 RemoveCache();
-                m.Set(true, 1002, "操作成功！", first);
+                m.Set(true, 1002, "操作成功！", history);
             }
             else
             {

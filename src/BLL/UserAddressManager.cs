@@ -21,8 +21,8 @@ namespace Lanravia.BLL
 
         public static UIContextBase.FlexiGrid GetGrid(long webId)
         {
-            var countrys = CountryManager.GetDictionaryToEn();
-            var provincies = ProvinceManager.GetDictionaryTo();
+            var countries = CountryManager.GetDictionaryToEn();
+            var provinces = ProvinceManager.GetDictionaryTo();
 
             var _flexiGrid = UIContextBase.SimpleGrid("Shop_ApiManager", Command + "List")
                 .SetUsePager(true)
@@ -32,7 +32,7 @@ namespace Lanravia.BLL
                 .AddGridColumn(new GridColumn("名字", "FirstName", GridServiceFun.Creat<UserAddress>((m) => EncodingHelper.HtmlEncode(m.FirstName + " " + m.LastName)), false, "left", 200))
                 .AddGridColumn(new GridColumn("国际区号", "PhoneCode", GridServiceFun.Creat<UserAddress>((m) => EncodingHelper.HtmlEncode(m.PhoneCode)), false, "center", 60))
                 .AddGridColumn(new GridColumn("电话", "Phone", GridServiceFun.Creat<UserAddress>((m) => EncodingHelper.HtmlEncode(m.Phone)), false, "left", 120))
-                .AddGridColumn(new GridColumn("地区", "CountryID", GridServiceFun.Creat<UserAddress>((m) => countrys.GetStringValue(m.CountryID.ToString()) + " " + provincies.GetStringValue(m.ProvinceID)), false, "left", 100))
+                .AddGridColumn(new GridColumn("地区", "CountryID", GridServiceFun.Creat<UserAddress>((m) => countries.GetStringValue(m.CountryID.ToString()) + " " + provinces.GetStringValue(m.ProvinceID)), false, "left", 100))
                 .AddGridColumn(new GridColumn("默认", "IsDefault", GridServiceFun.Creat<UserAddress>((m) => { return m.IsDefault ? "默认" : ""; }), false, "center", 50))
                 .AddGridColumn(new GridColumn("添加时间", "AddTime", GridServiceFun.Creat<UserAddress>((m) => TimeHelper.FormatTime(m.AddTime)), false, "center", 120))
                 .AddGridColumn(new GridColumn("添加IP", "AddIp", GridServiceFun.Creat<UserAddress>((m) => m.AddIp), false, "center", 100))
@@ -381,21 +381,21 @@ namespace Lanravia.BLL
 
         public static IList<UserAddress> GetListbyLid(long userId)
         {
-            var m = (IList<UserAddress>)CacheHelper.Get(Command + "_Cache_" + userId.ToString());
-            if (m == null)
+            var list = (IList<UserAddress>)CacheHelper.Get(Command + "_Cache_" + userId.ToString());
+            if (list == null)
             {
                 var _config = ShopConfigManager.GetConfigByCache();
                 //地址没有子分类，因为只有几个地址左右，所以取出全部
-                m = GetAllList(_config.MaxAddress, li => li.UserID == userId, new Dictionary<Expression<Func<UserAddress, object>>, bool>
+                list = GetAllList(_config.MaxAddress, li => li.UserID == userId, new Dictionary<Expression<Func<UserAddress, object>>, bool>
                     {
                         { (model) => model.IsDefault, true },
                         { (model) => model.AddTime, true },
                         { (model) => model.ID, true }
                     });
-                if (m != null)
-                    CacheHelper.Set(Command + "_Cache_" + userId.ToString(), m, new TimeSpan(365, 0, 0, 0));
+                if (list != null)
+                    CacheHelper.Set(Command + "_Cache_" + userId.ToString(), list, new TimeSpan(365, 0, 0, 0));
             }
-            return m;
+            return list;
         }
 
         #endregion

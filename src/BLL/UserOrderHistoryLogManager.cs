@@ -74,8 +74,8 @@ namespace Lanravia.BLL
         public static ResultModel DeletebyId(long id)
         {
             ResultModel rm = new ResultModel(Command);
-            var use = GetModelbyId(id);
-            if (use == null)
+            var model = GetModelbyId(id);
+            if (model == null)
             {
                 rm.Set(true, 3000, "操作成功！", 0);
             }

@@ -614,22 +614,22 @@ namespace Lanravia.BLL
         /// <returns></returns>
         public static Models.UserOrder GetCurrentUserOrder(Models.UserOrder order = null)
         {
-            Models.UserOrder order2 = order ?? GetCookiesOrder();
+            Models.UserOrder currentOrder = order ?? GetCookiesOrder();
 
             //转换无库存或库存不足的商品
-            if (order2 != null && order2.UserOrderItemList != null && order2.UserOrderItemList.Count > 0)
+            if (currentOrder != null && currentOrder.UserOrderItemList != null && currentOrder.UserOrderItemList.Count > 0)
             {
                 //产品
-                IEnumerable<long> proIDList = order2.UserOrderItemList.Select(x => x.ProductId);
+                IEnumerable<long> proIDList = currentOrder.UserOrderItemList.Select(x => x.ProductId);
                 var prolist = ProductManager.GetAllList(0, m => proIDList.Contains(m.ID)) ?? new List<Models.Product>();
                 //规格
-                IEnumerable<string> skuIDList = order2.UserOrderItemList.Select(x => x.ProductId + "_SKU_" + x.Sku);
+                IEnumerable<string> skuIDList = currentOrder.UserOrderItemList.Select(x => x.ProductId + "_SKU_" + x.Sku);
                 var skuList = ProductSkuManager.GetAllList(0, m => skuIDList.Contains(m.ProductId + "_SKU_" + m.Sku)) ?? new List<Models.ProductSku>();
                 //购买数量
                 var maxNum = ShopConfigManager.GetConfigByCache().MaxShopNumber;
 
                 var now = TimeHelper.Now;
-                foreach (var cart in order2.UserOrderItemList)
+                foreach (var cart in currentOrder.UserOrderItemList)
                 {
                     cart.number = (cart.number) > 0 ? (cart.number) : 1;
 
@@ -663,44 +663,44 @@ namespace Lanravia.BLL
 
 
                 //更新运费
-                if (order2.CountryID > 0)
+                if (currentOrder.CountryID > 0)
                 {
                     var rsShip = ShipTemplateManager.EstimateShip(
-                        order2.UserOrderItemList.Select(m => (m.ProductId + "_Sku_" + m.Sku, m.number)).ToList(),
-                        order2.CountryID, order2.ProvinceID);
+                        currentOrder.UserOrderItemList.Select(m => (m.ProductId + "_Sku_" + m.Sku, m.number)).ToList(),
+                        currentOrder.CountryID, currentOrder.ProvinceID);
                     if (rsShip.success)
                     {
-                        order2.ShipPrice = rsShip.content < 0 ? 0 : rsShip.content;
-                        order2.ShipTips = "";
+                        currentOrder.ShipPrice = rsShip.content < 0 ? 0 : rsShip.content;
+                        currentOrder.ShipTips = "";
                     }
                     else
                     {
-                        order2.ShipPrice = 0;
-                        order2.ShipTips = rsShip.Set(2).showMessage;
+                        currentOrder.ShipPrice = 0;
+                        currentOrder.ShipTips = rsShip.Set(2).showMessage;
                     }
                 }
                 else
                 {
-                    order2.ShipPrice = 0;
-                    order2.ShipTips = "Please select a region";
+                    currentOrder.ShipPrice = 0;
+                    currentOrder.ShipTips = "Please select a region";
                 }
                 //重置内容
-                order2.ProductCount = order2.UserOrderItemList.Sum(m => m.number);
-                order2.ProductPrice = order2.UserOrderItemList.Sum(m => m.price * m.number);
-                order2.TotalPrice = order2.ProductPrice + (order2.ShipPrice < 0 ? 0 : order2.ShipPrice);
-                order2.CurrencySymbol = ShopConfigManager.GetConfigByCache().CurrencySymbol;
-                order2.PayPrice = 0;
-                order2.Price = order2.TotalPrice;
+                currentOrder.ProductCount = currentOrder.UserOrderItemList.Sum(m => m.number);
+                currentOrder.ProductPrice = currentOrder.UserOrderItemList.Sum(m => m.price * m.number);
+                currentOrder.TotalPrice = currentOrder.ProductPrice + (currentOrder.ShipPrice < 0 ? 0 : currentOrder.ShipPrice);
+                currentOrder.CurrencySymbol = ShopConfigManager.GetConfigByCache().CurrencySymbol;
+                currentOrder.PayPrice = 0;
+                currentOrder.Price = currentOrder.TotalPrice;
                 if (!ShopConfigManager.GetConfigByCache().IsBill)
-                    order2.IsBill = false;
+                    currentOrder.IsBill = false;
                 if (ShopConfigManager.GetConfigByCache().IsBillMustWithShip)
-                    order2.IsBillDifferent = false;
+                    currentOrder.IsBillDifferent = false;
 
                 //更新修改后的订单到Cookies
-                SetCookiesOrder(order2);
+                SetCookiesOrder(currentOrder);
             }
 
-            return (order2);
+            return currentOrder;
         }
 
         #endregion

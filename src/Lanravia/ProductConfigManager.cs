@@ -75,7 +75,7 @@ namespace Lanravia
 
         public static UIContextBase.FormValidator GetFormValidator(long webId,string groupName)
         {
-            UIContextBase.FormValidator FormValidator = UIContextBase.SimpleFormValidator("基本信息", Command + "GetFormValidator").SetGroup(groupName)
+            return UIContextBase.SimpleFormValidator("基本信息", Command + "GetFormValidator").SetGroup(groupName)
                 .AddFormValidatorItem(op =>
                 {
                     op.Creat("栏目类型", "WebInfoChannelTypeId", DoNetControl.select).SetDefaultValue("").SetParam(GetWebInfoChannelType(webId)).SetOnShow("请选择栏目类型", "请选择栏目类型", "请选择栏目类型").SetInputValidator(new InputValidator(FormValidType.None, "1", int.MaxValue.ToString(), "请选择栏目类型"));
@@ -145,7 +145,6 @@ namespace Lanravia
                     op.Creat("正则错误提示", "ValidError", DoNetControl.text).SetDefaultValue("").SetOnShow("请输入正则错误提示", "请输入正则错误提示", "").SetInputValidator(new InputValidator(FormValidType.None, "0", "500", "正则错误提示请输入500字符以内"));
                 })
                 ;
-            return FormValidator;
         }
 
         public static Dictionary<string, string> GetWebInfoChannelType(long webId)

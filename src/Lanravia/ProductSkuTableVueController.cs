@@ -19,9 +19,7 @@ namespace Lanravia
 			 [ApiAdminValidate("",false)]
 			 public override ResultModel Upload( long webId)
 			 {
-				 ResultModel model = new ResultModel("Upload");
-				 UploadType type=UploadType.File;
-				 return UploadHelper.JqueryUploaderUpload(System.Web.HttpContext.Current.Request.Files["Filedata"],type,false);
+				 return UploadHelper.JqueryUploaderUpload(System.Web.HttpContext.Current.Request.Files["Filedata"],UploadType.File,false);
 			 }
 			 #endregion
 		 #region 获取当前控件规格名称包括英文键与中文值
@@ -46,10 +44,10 @@ namespace Lanravia
 				 {
 					  foreach(KeyValuePair<string,string> keyValue in _modelValue.Keys)
 					  {
-						  UIContextBase.SpecDataVueModel _list=list.FirstOrDefault(x=>x.Key==keyValue.Key);
-						  if(_list!=null && _list.Values.FirstOrDefault(v=>v.Value==keyValue.Value)==null)
+						  UIContextBase.SpecDataVueModel spec=list.FirstOrDefault(x=>x.Key==keyValue.Key);
+						  if(spec!=null && spec.Values.FirstOrDefault(v=>v.Value==keyValue.Value)==null)
 						  {
-						  		_list.Values.Add(new UIContextBase.SpecDataVueModel.SpecDataVueItemModel(){Value=keyValue.Value,Checked=true});
+						  		spec.Values.Add(new UIContextBase.SpecDataVueModel.SpecDataVueItemModel(){Value=keyValue.Value,Checked=true});
 						  }
 					  }
 				 }

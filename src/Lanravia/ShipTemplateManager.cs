@@ -216,7 +216,7 @@ namespace Lanravia
             where = where.And(li => li.Status);
             var list = ShipAreaTemplateServices.GetAllList(1, where, new Dictionary<System.Linq.Expressions.Expression<Func<ShipAreaTemplate, object>>, bool> {
                 {m=>m.sortTime,true },{m=>m.ID,true }
-            }) as IList<ShipAreaTemplate>;
+            });
             if (list != null && list.Count > 0)
             {
                 return list[0];
