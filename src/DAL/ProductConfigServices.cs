@@ -68,9 +68,9 @@ namespace Lanravia.DAL
          else
             return -1;
       }
-      public static bool InsertList(IList<ProductConfig> model)
+      public static bool InsertList(IList<ProductConfig> list)
       {
-         return WriteContext.InsertListEntity(model);
+         return WriteContext.InsertListEntity(list);
 
       }
 
@@ -92,10 +92,10 @@ namespace Lanravia.DAL
 
       public static ProductConfig GetModelbyId(long Id)
      {
-        var p = GetAllList(1, model => model.ID == Id, model => model.ID, false);
-        if (p != null&& p.Count>0)
+        var list = GetAllList(1, model => model.ID == Id, model => model.ID, false);
+        if (list != null&& list.Count>0)
         {
-           return p[0];
+           return list[0];
         }
         return null;
      }

@@ -98,19 +98,19 @@ namespace Lanravia.DAL
         /// <returns></returns>
         public static long Insert(Product model)
         {
-            List<DataExeHelper> ew = new List<DataExeHelper>();
-            ew.Add(WriteContext.GetInsert<Product>(TableName(), model, GetDataColumn(), WriteContext.GetPlaceholder("ProductId")));
+            List<DataExeHelper> exes = new List<DataExeHelper>();
+            exes.Add(WriteContext.GetInsert<Product>(TableName(), model, GetDataColumn(), WriteContext.GetPlaceholder("ProductId")));
 
             if (model.ProductSkuList != null)
             {
                 foreach (var item in model.ProductSkuList)
                 {
-                    ew.Add(WriteContext.GetInsert<ProductSku>(ProductSkuServices.TableName(),
+                    exes.Add(WriteContext.GetInsert<ProductSku>(ProductSkuServices.TableName(),
                         item, ProductSkuServices.GetDataColumn(), ""));
                 }
             }
 
-            var result = WriteContext.ExecuteNonQuery(ew);
+            var result = WriteContext.ExecuteNonQuery(exes);
             return result.Key == true ? result.Value.GetLongValue(WriteContext.GetPlaceholder("ProductId"), 0) : -1;
 
         }
@@ -155,7 +155,7 @@ namespace Lanravia.DAL
             return WriteContext.GetUpdate<Product>(TableName(), null,
                 new List<DataExeUpdateParam>()
                  {
-                     new DataExeUpdateParam("saleCount", DataFieldParamAs.sql, "saleCount+"+ changeCount.ToString()),
+                     new DataExeUpdateParam("saleCount", DataFieldParamAs.SQL_ASIS, "saleCount+"+ changeCount.ToString()),
 
                  }, new List<DataExeWhereParam>()
                  {
@@ -199,12 +199,10 @@ namespace Lanravia.DAL
 
         public static PreOperation<Product> Include()
         {
-            PreOperation<Product> include = new PreOperation<Product>((list) =>
+            return new PreOperation<Product>((list) =>
             {
                 return list.Include(m => m.Channel).Include(m => m.ProductSkuList);   //Channel Id
             });
-
-            return include;
         }
 
 

@@ -188,10 +188,10 @@ namespace Lanravia.DAL
         /// <returns></returns>
         public static ProductSku GetModelbyId(long Id)
         {
-            var ListModel = GetAllList(1, model => model.ID == Id, model => model.ID, false);
-            if (ListModel != null && ListModel.Count > 0)
+            var list = GetAllList(1, model => model.ID == Id, model => model.ID, false);
+            if (list != null && list.Count > 0)
             {
-                return ListModel[0];
+                return list[0];
             }
             else
             {

@@ -190,10 +190,10 @@ namespace Lanravia.DAL
         /// <returns>对象</returns>
         public static ShopCart GetModelbyId(long Id)
         {
-            var m = GetAllList(1, model => model.ID == Id, model => model.ID, false);
-            if (m != null && m.Count > 0)
+            var list = GetAllList(1, model => model.ID == Id, model => model.ID, false);
+            if (list != null && list.Count > 0)
             {
-                return m[0];
+                return list[0];
             }
             return null;
         }

@@ -102,8 +102,7 @@ namespace Lanravia.DAL
         /// <returns>返回新记录的编号</returns>
         public static long Insert(ShopConfig model)
         {
-            bool result = WriteContext.InsertEntity<ShopConfig>(model);
-            return result ? model.ID : -1;
+            return WriteContext.InsertEntity<ShopConfig>(model) ? model.ID : -1;
         }
         /// <summary>
         /// 更新数据记录
@@ -143,10 +142,10 @@ namespace Lanravia.DAL
         /// <returns>ShopConfig</returns>
         public static ShopConfig GetModelbyId(long Id)
         {
-            var List = GetAllList(1, model => model.ID == Id);
-            if (List != null && List.Count > 0)
+            var list = GetAllList(1, model => model.ID == Id);
+            if (list != null && list.Count > 0)
             {
-                return List[0];
+                return list[0];
             }
             else
             {

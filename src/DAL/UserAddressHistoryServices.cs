@@ -57,8 +57,7 @@ namespace Lanravia.DAL
         /// <returns></returns>
         public static Dictionary<string, bool> GetDataColumn()
         {
-            Dictionary<string, bool> DataColumn = new Dictionary<string, bool>();
-            DataColumn = PropertyHelper.AddProperty<UserAddressHistory>(
+            return PropertyHelper.AddProperty<UserAddressHistory>(
 				    PropertyHelper.AddProperty<UserAddressHistory>(
 				    PropertyHelper.AddProperty<UserAddressHistory>(
 				    PropertyHelper.AddProperty<UserAddressHistory>(
@@ -74,7 +73,6 @@ namespace Lanravia.DAL
 				    PropertyHelper.AddProperty<UserAddressHistory>(
 				    PropertyHelper.AddProperty<UserAddressHistory>(
 				    PropertyHelper.AddProperty<UserAddressHistory>(new Dictionary<string, bool>(), m => m.ID, true),m => m.UserID, false),m => m.IsEdit, false),m => m.IsDefault, false),m => m.AsName, false),m => m.FirstName, false),m => m.LastName, false),m => m.StreetAddress, false),m => m.CountryID, false),m => m.ProvinceID, false),m => m.City, false),m => m.ZipCode, false),m => m.PhoneCode, false),m => m.Phone, false),m => m.AddTime, false),m => m.AddIp, false);
-            return DataColumn;
         }
         #endregion
 
@@ -156,8 +154,8 @@ namespace Lanravia.DAL
         /// <returns></returns>
         public static Lanravia.Models.UserAddressHistory GetModelbyId(long Id)
         {
-            var p = GetAllList(1, model => model.ID == Id,model => model.ID, false);
-            if (p != null && p.Count > 0) { return p[0]; }
+            var list = GetAllList(1, model => model.ID == Id,model => model.ID, false);
+            if (list != null && list.Count > 0) { return list[0]; }
             return null;
         }
         #endregion

@@ -12,7 +12,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Lanravia.DAL
 {
     /// <summary>
-    /// 鐢ㄦ埛璁㈠崟-鍟嗗搧
+    /// 用户订单-商品
     /// </summary>
     public class UserOrderItemServices : MySystemDataServiceBase<Lanravia.Models.UserOrderItem>
     {
@@ -47,7 +47,7 @@ namespace Lanravia.DAL
              builder.Entity<Lanravia.Models.UserOrderItem>().Property(m => m.RateIp).IsUnicode(MyDataHelperAbstract.IsUnicode).IsRequired().HasMaxLength(50).HasDefaultValue(ColumnType_LimitText);
         }
 		/// <summary>
-		/// 鑾峰彇iSelectFields
+		/// 获取iSelectFields
 		/// </summary>
 		/// <returns></returns>
 		public static Dictionary<string, bool> GetDataColumn()
@@ -135,7 +135,7 @@ namespace Lanravia.DAL
 			.AddProperty<Lanravia.Models.UserOrderItem>(m => m.RateComment)
 			.AddProperty<Lanravia.Models.UserOrderItem>(m => m.RateTime)
 			.AddProperty<Lanravia.Models.UserOrderItem>(m => m.RateIp)
-			,DataExeCompare.和, 0L, "");
+			,DataExeCompare.And, 0L, "");
         }
 		#endregion
 		#region "Delete"

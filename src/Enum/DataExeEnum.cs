@@ -9,7 +9,6 @@ namespace Lanravia.Enum
         /// 并且
         /// </summary>
         And = 0,
-        和 = And,
         /// <summary>
         /// 单一条件相等
         /// </summary>
@@ -52,6 +51,5 @@ namespace Lanravia.Enum
         /// 原样写入 SQL 表达式
         /// </summary>
         SQL_ASIS = 2,
-        sql = SQL_ASIS,
     }
 }

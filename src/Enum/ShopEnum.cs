@@ -162,10 +162,6 @@ namespace Lanravia.Enum
         /// </summary>
         Number = 0,
         /// <summary>
-        /// 按件数（别名）
-        /// </summary>
-        New = Number,
-        /// <summary>
         /// 按重量
         /// </summary>
         Weight = 1,
