@@ -206,7 +206,7 @@ namespace Lanravia
         {
             if (product != null)
             {
-                return IPUrlHelper.SetRequest(product.Channel.ChildUrl.Replace("{channelId}", (product.channelId.ToString() ?? "")).Replace("{articleId}", (product.ID.ToString() ?? "")), "keyText", sku ?? "");
+                return IPUrlHelper.SetRequest(product.Channel.ChildUrl.Replace("{channelId}", product.channelId.ToString()).Replace("{articleId}", product.ID.ToString()), "keyText", sku ?? "");
             }
             return LinkHelper.GetLinkUrl("");
         }
